@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EasyRoads3DTerrainID : MonoBehaviour
+{
+    /// <summary>
+    /// Identifier string for this road terrain piece.
+    /// </summary>
+    public string terrainid;
+}

@@ -1,0 +1,10 @@
+using HedgehogTeam.EasyTouch;
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so attaching it has no effect.
+/// </summary>
+public class MySecondTouch : MonoBehaviour
+{
+
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Text;
+using System.IO;
+
+public static class Utils
+{
+	/// <summary>
+	/// Reads a UInt32 length prefix followed by that many UTF-8 bytes.
+	/// </summary>
+	public static string ReadCustomString(this BinaryReader reader)
+	{
+		int count = (int)reader.ReadUInt32();
+		byte[] rawString = reader.ReadBytes(count);
+		var result = System.Text.Encoding.UTF8.GetString(rawString);
+		return result;
+	}
+
+	public static void CopyToStream(Stream src, Stream dst, byte[] buffer, int numBytes)
+	{
+		// Copies exactly numBytes using the given buffer; a source that ends early keeps returning
+		// 0 and never exits.
+		while (numBytes > 0)
+		{
+			int amount = Math.Min(buffer.Length, numBytes);
+			int read = src.Read(buffer, 0, amount);
+			dst.Write(buffer, 0, read);
+			numBytes -= read;
+		}
+	}
+}
