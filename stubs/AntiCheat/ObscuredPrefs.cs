@@ -1,0 +1,22 @@
+// Stand-in for the Anti-Cheat Toolkit's ObscuredPrefs: reads and writes straight through
+// UnityEngine.PlayerPrefs (values stored as they are; bools as 0/1).
+using UnityEngine;
+
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+    public static class ObscuredPrefs
+    {
+        public static bool GetBool(string key) { return GetBool(key, false); }
+        public static bool GetBool(string key, bool defaultValue) { return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0; }
+        public static void SetBool(string key, bool value) { PlayerPrefs.SetInt(key, value ? 1 : 0); }
+
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { return PlayerPrefs.GetInt(key, defaultValue); }
+        public static void SetInt(string key, int value) { PlayerPrefs.SetInt(key, value); }
+
+        public static string GetString(string key, string defaultValue) { return PlayerPrefs.GetString(key, defaultValue); }
+        public static void SetString(string key, string value) { PlayerPrefs.SetString(key, value); }
+
+        public static void Save() { PlayerPrefs.Save(); }
+    }
+}
