@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: Gizmos, the editor's debug drawing. Nothing is drawn.
+namespace UnityEngine
+{
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+    }
+}
