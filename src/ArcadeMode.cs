@@ -74,8 +74,8 @@ public class ArcadeMode {
         SaveLevel(currentLevel);
         // Car and character are taken from the first GameplayManager slot, not from currentCar or
         // currentCharacter.
-        SaveCar(Singleton<GameplayManager>.Instance.Cars[0]);
-        SaveCharacter(Singleton<GameplayManager>.Instance.Characters[0]);
+        SaveCar((int)Singleton<GameplayManager>.Instance.Cars[0]);
+        SaveCharacter((int)Singleton<GameplayManager>.Instance.Characters[0]);
         ObscuredPrefs.Save();
     }
 

@@ -275,7 +275,7 @@ public class CarStatsManager : MonoBehaviour
 		//If we went through a checkpoint
 		else if ( col.CompareTag ("Checkpoint") && (col.gameObject == currentCheckpoint)) 
 		{
-			if (playerType == GameplayManager.EPlayerType.Human) 
+			if (playerType == GameplayManager.EPlayerType.Player) 
 			{
 				EffectPooler.instance.PlaceCheckpointEffect (col.transform);
 				currentCheckpoint.GetComponent<Checkpoint> ().EnableCheckpoints (false);
@@ -310,7 +310,7 @@ public class CarStatsManager : MonoBehaviour
 
 				// Only the human finishing the last lap ends the game; lapNumber then equals
 				// AmountOfLaps + 1.
-				if (lapNumber == GameplayManager.Instance.AmountOfLaps + 1 && playerType == GameplayManager.EPlayerType.Human) 
+				if (lapNumber == GameplayManager.Instance.AmountOfLaps + 1 && playerType == GameplayManager.EPlayerType.Player) 
 				{
 					GameplayManager.Instance.EndGame ();
 				}
@@ -327,7 +327,7 @@ public class CarStatsManager : MonoBehaviour
 			// 1 again.
 			currentCheckpoint = GameplayManager.Instance.checkpoints[currentCheckpointNumber-1];
 
-			if (playerType == GameplayManager.EPlayerType.Human) 
+			if (playerType == GameplayManager.EPlayerType.Player) 
 			{
 				currentCheckpoint.GetComponent<Checkpoint> ().EnableCheckpoints (true);
 				GameplayManager.Instance.SetLapNumber (0, lapNumber, currentCheckpointNumber-1);

@@ -148,7 +148,7 @@ public class CrossPromotionHandler : MonoBehaviour {
 		}
 
         if (imageGet == true && currentLevel == 1 ) {
-			if (MainMenuManager.instance.currentSection == MainMenuManager.Sections.Main) {
+			if (MainMenuManager.instance.currentSection == MainMenuManager.sections.mainMenu) {
 				if (CanvasObject.activeInHierarchy == false) {
 					CanvasObject.SetActive (true);
 				}

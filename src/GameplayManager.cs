@@ -57,7 +57,8 @@ public class GameplayManager : Singleton<GameplayManager> {
         RaceCar,
         SpeedBuggy,
         YellowTruck,
-        MonsterTruck
+        MonsterTruck,
+        Default
     }
     public ECarTypes CurrentCarType { get; private set; }
     public string[] carNames = new string[] { "Princess Party", "Bugzie", "Eighter", "Tornado", "Gas Blaster", "Duster", "Hammer", "Burger Boy", "The Dart","Surfs Up!", "Monstah Wheels"};
@@ -846,10 +847,10 @@ public class GameplayManager : Singleton<GameplayManager> {
                 CurrentGameMode = EGameMode.TimeTrial;
                 break;
             case 3:
-                CurrentGameMode = EGameMode.Practice;
+                CurrentGameMode = EGameMode.Elimination;
                 break;
             case 4:
-                CurrentGameMode = EGameMode.Elimination;
+                CurrentGameMode = EGameMode.Practice;
                 break;
             case 5:
                 CurrentGameMode = EGameMode.Arena;

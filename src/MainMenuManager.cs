@@ -1315,7 +1315,7 @@ public class MainMenuManager : MonoBehaviour {
 		StopCoroutine("FlashHighlight");
 		StartCoroutine("FlashHighlight", highlight1v1);
 		nextImage.gameObject.SetActive(true);
-		Singleton<GameplayManager>.Instance.SetGameMode((int)GameplayManager.EGameMode.WalkTheLine);
+		Singleton<GameplayManager>.Instance.SetGameMode((int)GameplayManager.EGameMode.VersusRace);
 		SoundManager.instance.PlaySpringSound ();
 	}
 
@@ -1355,7 +1355,7 @@ public class MainMenuManager : MonoBehaviour {
 		StopCoroutine("FlashHighlight");
 		StartCoroutine("FlashHighlight", highlightArena);
 		nextImage.gameObject.SetActive(true);
-		Singleton<GameplayManager>.Instance.SetGameMode((int)GameplayManager.EGameMode.Demolition);
+		Singleton<GameplayManager>.Instance.SetGameMode((int)GameplayManager.EGameMode.Arena);
 		SoundManager.instance.PlaySpringSound ();
 	}
 
@@ -1365,7 +1365,7 @@ public class MainMenuManager : MonoBehaviour {
 		StopCoroutine("FlashHighlight");
 		StartCoroutine("FlashHighlight", highlightNormal);
 		nextImage.gameObject.SetActive(true);
-		Singleton<GameplayManager>.Instance.SetGameMode((int)GameplayManager.EGameMode.Regular);
+		Singleton<GameplayManager>.Instance.SetGameMode((int)GameplayManager.EGameMode.NormalRace);
 		SoundManager.instance.PlaySpringSound ();
 	}
 

@@ -72,7 +72,7 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; colors["_Color"] = Color.white; }
 
         public Material(Material source)
         {
