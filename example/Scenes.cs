@@ -167,7 +167,7 @@ public static class Scenes
         int cars = carStats.GetLength(0);
         mm.CarBoxes = new GameObject[cars];
         mm.carLocks = new GameObject[cars];
-        mm.selectedCarBoxPosition = new Vector3(20, 0.5f, -4);
+        mm.selectedCarBoxPosition = new Vector3(20.6f, 0.5f, -4);
         mm.selectedCarBoxRotation = new Vector3(0, 20, 0);
         GameObject boxes = Make("CarBoxes");
         for (int i = 0; i < cars; i++)
