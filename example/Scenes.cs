@@ -59,6 +59,8 @@ public static class Scenes
         CrossPromotionHandler promoHandler = promo.AddComponent<CrossPromotionHandler>();
         promoHandler.CanvasObject = Make("PromoCanvas", promo.transform);
         promoHandler.img = Add<Image>("PromoIcon", promoHandler.CanvasObject.transform);
+        // The promotion server is not part of this project: the start asks this machine instead.
+        promoHandler.url = "http://127.0.0.1:8787/promo.json";
 
         GameObject notifications = Make("Notifications");
         notifications.AddComponent<DontDestroyOnLoad>();

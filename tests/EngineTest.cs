@@ -11,7 +11,7 @@ public abstract class EngineTest
     protected EngineTest()
     {
         EngineHost.Reset();
-        EngineHost.PrefsFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs");
+        EngineHost.PrefsFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId);
         EngineHost.Reset();
     }
 }

@@ -101,7 +101,8 @@ public class BranchingSpline : MonoBehaviour
                 return false;
             float segmentLength = spline.SegmentLength(travel > 0 ? next - 1 : next);
             float toNext = Mathf.Abs(next - x) * segmentLength;
-            if (remaining < toNext)
+            // A stop closer to the node than the on-node tolerance counts as reaching it.
+            if (remaining < toNext - 1e-4f * segmentLength)
             {
                 bParam.parameter = (x + travel * remaining / segmentLength) / segments;
                 return true;
