@@ -296,7 +296,7 @@ public class CarStatsManager : MonoBehaviour
 				// fixed-size table.
 				if (lapNumber <= GameplayManager.Instance.AmountOfLaps) 
 				{
-					GameplayManager.Instance.lapTimes [0, lapNumber - 1] = time;
+					GameplayManager.Instance.lapTimes [playerType == GameplayManager.EPlayerType.Player ? 0 : aiNum, lapNumber - 1] = time;
 				}
 
 				lapStartTime = Time.time;
