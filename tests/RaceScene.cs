@@ -71,7 +71,10 @@ public static class RaceScene
     public static void BuildCar(GameObject root)
     {
         root.tag = "Player";
-        root.AddComponent<Rigidbody>().mass = 1000;
+        root.layer = 9;
+        Rigidbody rb = root.AddComponent<Rigidbody>();
+        rb.mass = 1000;
+        rb.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
         root.AddComponent<AudioSource>();
         GameObject body = Make("carBody", root.transform);
         string[] tires = { "VisualTireFrontL", "VisualTireFrontR", "VisualTireBackL", "VisualTireBackR" };

@@ -1,0 +1,602 @@
+using System.Collections.Generic;
+using BRIDAVEX;
+using UnityEngine;
+using Xunit;
+
+// One car as the car prefabs are built, on a flat track (layer 8), with the race state it reads.
+static class Kart
+{
+    public static GameObject Child(GameObject parent, string name, Vector3 local)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        go.transform.localPosition = local;
+        return go;
+    }
+
+    public static GameObject Ground(float top = 0f)
+    {
+        GameObject g = new GameObject("Track");
+        g.layer = 8;
+        g.transform.position = new Vector3(0, top - 0.5f, 0);
+        g.AddComponent<BoxCollider>().size = new Vector3(400, 1, 400);
+        return g;
+    }
+
+    // A race with one checkpoint per position (none in the arena); MatchStarted as given.
+    public static GameplayManager Race(bool started, int ais = 0, params Vector3[] checkpoints)
+    {
+        GameplayManager gm = Singleton<GameplayManager>.Instance;
+        gm.SetAmountOfAIs(ais);
+        gm.MatchStarted = started;
+        gm.checkpoints = new List<GameObject>();
+        foreach (Vector3 p in checkpoints)
+        {
+            GameObject cp = new GameObject("Checkpoint " + gm.checkpoints.Count);
+            cp.tag = "Checkpoint";
+            cp.transform.position = p;
+            cp.AddComponent<Checkpoint>();
+            gm.checkpoints.Add(cp);
+        }
+        return gm;
+    }
+
+    // The stand-in has no suspension to keep a race scene's cars level.
+    public static void Level(GameplayManager gm)
+    {
+        foreach (Transform car in gm.vehicleTransforms)
+        {
+            car.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
+            car.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
+            car.rotation = Quaternion.Euler(0, car.eulerAngles.y, 0);
+        }
+    }
+
+    // Inactive until the caller activates it, so inspector fields can be set first.
+    public static GameObject Build(string tag = "AICar", Vector3 at = default(Vector3))
+    {
+        GameObject car = new GameObject(tag == "Player" ? "PlayerCar" : "Car");
+        car.SetActive(false);
+        car.tag = tag;
+        car.transform.position = at + new Vector3(0, 0.5f, 0);
+        Rigidbody rb = car.AddComponent<Rigidbody>();
+        rb.mass = 1000;
+        rb.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
+        car.AddComponent<AudioSource>();
+        VehicleController vc = car.AddComponent<VehicleController>();
+        CarStatsManager stats = car.AddComponent<CarStatsManager>();
+        stats.aiNum = 0;
+        EngineHost.SetField(stats, "shadowTransform", Child(car, "Shadow", Vector3.zero).transform);
+        Child(car, "car_collission", Vector3.zero).AddComponent<MeshCollider>().tag = tag;
+        GameObject body = Child(car, "carBody", Vector3.zero);
+        string[] tires = { "VisualTireFrontL", "VisualTireFrontR", "VisualTireBackL", "VisualTireBackR" };
+        Wheel[] wheels = new Wheel[4];
+        for (int i = 0; i < 4; i++)
+        {
+            Vector3 p = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, 0, i < 2 ? 1.2f : -1.2f);
+            wheels[i] = new Wheel
+            {
+                wheelCollider = Child(car, "Wheel" + i, p).AddComponent<WheelCollider>(),
+                wheelTransform = Child(body, tires[i], p).transform,
+                steer = i < 2, drive = i >= 2, brake = true, handbrake = i >= 2
+            };
+        }
+        Child(body, "BackLeftSparks", Vector3.zero).AddComponent<ParticleSystem>();
+        Child(body, "BackRightSparks", Vector3.zero).AddComponent<ParticleSystem>();
+        vc.wheels = wheels;
+        Child(car, "CameraTarget", new Vector3(0, 1, 0));
+        return car;
+    }
+
+    // The player's race camera (LevelCheck instantiates it as "PlayerCamera") and the start marker it reads.
+    public static VehicleCameraController PlayerCamera()
+    {
+        Child(new GameObject("StartPositionsA"), "Start 0", Vector3.zero);
+        GameObject cam = new GameObject("PlayerCamera");
+        cam.SetActive(false);
+        cam.AddComponent<Camera>();
+        Child(cam, "Fade", Vector3.zero).AddComponent<SpriteRenderer>();
+        VehicleCameraController c = cam.AddComponent<VehicleCameraController>();
+        cam.SetActive(true);
+        return c;
+    }
+}
+
+public class DrivingTests : EngineTest
+{
+    static GameObject Player(bool started, params System.Type[] scripts)
+    {
+        Kart.Ground();
+        Kart.Race(started, 0, new Vector3(0, 0, 50), new Vector3(0, 0, 100), new Vector3(0, 0, 150));
+        GameObject car = Kart.Build("Player");
+        Kart.PlayerCamera();
+        foreach (System.Type t in scripts) car.AddComponent(t);
+        car.SetActive(true);
+        Singleton<GameplayManager>.Instance.SetVehicleTransform(0, car.transform);
+        return car;
+    }
+
+    static float Speed(GameObject car) { return car.GetComponent<Rigidbody>().velocity.magnitude; }
+
+    static void Touch(float x, float y, TouchPhase phase)
+    {
+        EngineHost.SetTouches(new Touch { position = new Vector2(x, y), phase = phase });
+        EngineHost.Step();
+    }
+
+    [Fact]
+    public void Driving_ThrottleAndSteerKeysDriveThePlayerCar()
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput));
+        EngineHost.SetAxis("Vertical", 1f);
+        EngineHost.Run(1f);
+        Vector3 straight = car.transform.position;
+        EngineHost.SetAxis("Horizontal", 1f);
+        EngineHost.Run(1f);
+
+        Assert.True(straight.z > 1f && System.Math.Abs(straight.x) < 0.01f);
+        Assert.Equal(1f, car.GetComponent<VehicleController>().steerInput);
+        Assert.InRange(car.transform.eulerAngles.y, 20f, 120f);
+        Assert.True(car.transform.position.x > 1f);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void Driving_CarIsHeldOnHandbrakeUntilGoThenSpaceHoldsIt()
+    {
+        GameObject car = Player(false, typeof(VehicleStandardInput));
+        VehicleController vc = car.GetComponent<VehicleController>();
+        EngineHost.SetAxis("Vertical", 1f);
+        EngineHost.Run(1f);
+        Assert.Equal(1f, vc.handbrakeInput);
+        Assert.Equal(0f, vc.throttleInput);
+        Assert.InRange(car.transform.position.z, -0.05f, 0.05f);
+
+        Singleton<GameplayManager>.Instance.MatchStarted = true;
+        EngineHost.SetKey(KeyCode.Space, true);
+        EngineHost.Run(0.5f);
+        Assert.InRange(car.transform.position.z, -0.05f, 0.05f);
+        EngineHost.SetKey(KeyCode.Space, false);
+        EngineHost.Run(0.5f);
+        Assert.Equal(0f, vc.handbrakeInput);
+        Assert.True(car.transform.position.z > 0.2f);
+    }
+
+    [Fact]
+    public void Driving_KeyboardControlsCopyAxesIntoController()
+    {
+        GameObject car = Player(true, typeof(KeyboardControls));
+        EngineHost.SetAxis("Horizontal", -0.5f);
+        EngineHost.SetAxis("Vertical", 0.75f);
+        EngineHost.Run(0.1f);
+        Assert.Equal(-0.5f, car.GetComponent<VehicleController>().steerInput);
+        Assert.Equal(0.75f, car.GetComponent<VehicleController>().throttleInput);
+    }
+
+    [Fact]
+    public void Driving_SpinKeyTurnsCarOnceRoundInSpinTime()
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput));
+        EngineHost.SetKey(KeyCode.L, true);
+        EngineHost.Run(0.24f);
+        float mid = car.transform.eulerAngles.y;
+        EngineHost.Run(0.6f);
+        // 12 frames of 0.02 s x 360 degrees / 0.5 s, turning right (negative yaw)
+        Assert.InRange(mid, 186f, 189f);
+        Assert.InRange((car.transform.eulerAngles.y + 1f) % 360f, 0f, 2f);
+    }
+
+    [Fact]
+    public void Driving_MobileDragSteersAndFastSwipeSpins()
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput));
+        VehicleStandardInput input = car.GetComponent<VehicleStandardInput>();
+        input.ControlType = VehicleStandardInput.VehicleControlType.Mobile;
+        VehicleController vc = car.GetComponent<VehicleController>();
+        Touch(500, 300, TouchPhase.Began);
+        EngineHost.Run(0.3f);
+        Touch(440, 300, TouchPhase.Moved);
+        Assert.Equal(-0.6f, vc.steerInput, 4);
+        Assert.Equal(1f, vc.throttleInput);
+        Assert.Equal(VehicleStandardInput.VehicleTurningDirection.Left, input.TurningDirection);
+
+        Touch(500, 300, TouchPhase.Began);
+        Touch(500, 550, TouchPhase.Moved);
+        Assert.Equal(0f, vc.steerInput);
+        Assert.NotEqual(0f, car.transform.eulerAngles.x);
+    }
+
+    [Fact]
+    public void Driving_BoostButtonRaisesTopSpeedAndDriveUntilBatteryDrains()
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput));
+        GameObject canvas = new GameObject("GameCanvas");
+        canvas.SetActive(false);
+        GUIButtons buttons = canvas.AddComponent<GUIButtons>();
+        buttons.boostButton = new GameObject("BoostButton");
+        canvas.SetActive(true);
+        VehicleController vc = car.GetComponent<VehicleController>();
+        CarStatsManager stats = car.GetComponent<CarStatsManager>();
+        ParticleSystem flame = car.GetComponentInChildren<ParticleSystem>();
+        EngineHost.Step();
+        float top = vc.maxSpeedForward, drive = vc.maxDriveForce;
+        stats.boostAmount = 100f;
+        buttons.Boost();
+        EngineHost.Run(0.1f);
+        Assert.True(stats.GetIsBoostActivated() && flame.isPlaying);
+        Assert.Equal(top + 1.5f, vc.maxSpeedForward, 3);
+        Assert.Equal(drive + 1.9f, vc.maxDriveForce, 3);
+        Assert.InRange(stats.boostAmount, 89f, 91f);
+
+        EngineHost.Run(1f);
+        Assert.False(stats.GetIsBoostActivated() || flame.isPlaying);
+        Assert.Equal(0f, stats.boostAmount);
+        Assert.Equal(top, vc.maxSpeedForward, 3);
+        Assert.Equal(drive, vc.maxDriveForce, 3);
+    }
+
+    [Fact]
+    public void Driving_BoostWithBatteryBelowFullDoesNothing()
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput));
+        CarStatsManager stats = car.GetComponent<CarStatsManager>();
+        EngineHost.Step();
+        stats.boostAmount = 99f;
+        stats.StartBoost();
+        EngineHost.Step();
+        Assert.False(stats.GetIsBoostActivated());
+        Assert.Equal(99f, stats.boostAmount);
+    }
+
+    [Theory]
+    [InlineData(VehicleNitro.Mode.Acceleration, 0f, 5f)]
+    [InlineData(VehicleNitro.Mode.Impulse, 0f, 10f)]
+    [InlineData(VehicleNitro.Mode.Acceleration, 50f, 0f)]
+    public void Driving_NitroKeyPushesCarForwardBelowMaxVelocity(VehicleNitro.Mode mode, float start, float gain)
+    {
+        GameObject car = new GameObject("Car");
+        car.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Rigidbody rb = car.AddComponent<Rigidbody>();
+        rb.velocity = new Vector3(start, 0, 0);
+        car.AddComponent<VehicleNitro>().mode = mode;
+        EngineHost.SetKey(KeyCode.N, true);
+        EngineHost.Run(0.5f);
+        Assert.Equal(start + gain, rb.velocity.x, 3);
+    }
+
+    [Fact]
+    public void Driving_TiltIntoTurnDriftsWithSparksThenKicksSpeed()
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput), typeof(VehicleDrifting));
+        car.GetComponent<VehicleStandardInput>().ControlType = VehicleStandardInput.VehicleControlType.Mobile;
+        VehicleDrifting drift = car.GetComponent<VehicleDrifting>();
+        EngineHost.Run(1f);
+        Touch(500, 300, TouchPhase.Began);
+        Touch(600, 300, TouchPhase.Moved);
+        EngineHost.SetAcceleration(new Vector3(0.5f, 0, 0));
+        EngineHost.Run(1.6f);
+        Assert.True(drift.IsDrifting);
+        Assert.True(car.transform.Find("carBody/BackLeftSparks").GetComponent<ParticleSystem>().emitted > 50);
+
+        EngineHost.SetAcceleration(Vector3.zero);
+        EngineHost.Step();
+        float before = Speed(car);
+        EngineHost.Step();
+        Assert.False(drift.IsDrifting);
+        Assert.InRange(Speed(car) / before, 2.3f, 2.7f);
+    }
+
+    [Fact]
+    public void Driving_RampTriggerAddsOneAndAHalfTimesSpeedEachStep()
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput));
+        EngineHost.SetAxis("Vertical", 1f);
+        EngineHost.Run(1f);
+        GameObject ramp = new GameObject("Ramp");
+        ramp.tag = "Ramp";
+        BoxCollider box = ramp.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        float before = Speed(car);
+        car.SendMessage("OnTriggerStay", box);
+        EngineHost.Step();
+        Assert.InRange(Speed(car) / before, 2.45f, 2.55f);
+    }
+
+    [Fact]
+    public void Driving_ResetKeyPutsCarAtCheckpointTwoBack()
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput));
+        GameObject last = Singleton<GameplayManager>.Instance.checkpoints[2];
+        last.transform.rotation = Quaternion.Euler(0, 90, 0);
+        EngineHost.Step();
+        car.transform.position = new Vector3(20, 0.5f, 20);
+        EngineHost.SetKey(KeyCode.O, true);
+        EngineHost.Step();
+        Assert.Equal(RigidbodyConstraints.FreezeAll, car.GetComponent<Rigidbody>().constraints);
+        EngineHost.Run(0.4f);
+        Assert.Equal(new Vector3(0, 0.5f, 150), car.transform.position);
+        Assert.Equal(90f, car.transform.eulerAngles.y, 2);
+        Assert.True(car.GetComponent<VehicleController>().resetTime > 1f);
+        Assert.Contains("O reset", EngineHost.Log);
+    }
+
+    static GameObject AICar(GameplayManager gm, int slot)
+    {
+        GameObject car = Kart.Build("AICar", new Vector3(3 * slot, 0, 0));
+        car.GetComponent<CarStatsManager>().aiNum = slot;
+        car.SetActive(true);
+        car.AddComponent<AIStartScript>();
+        gm.SetVehicleTransform(slot, car.transform);
+        return car;
+    }
+
+    [Fact]
+    public void AI_CarDrivesToEachWaypointInTurn()
+    {
+        Kart.Ground();
+        GameplayManager gm = Kart.Race(true, 1, new Vector3(0, 0, 60));
+        GameObject waypoints = new GameObject("Waypoints A");
+        Kart.Child(waypoints, "W0", new Vector3(3, 0, 15)).AddComponent<Waypoint>();
+        Kart.Child(waypoints, "W1", new Vector3(15, 0, 30)).AddComponent<Waypoint>();
+        GameObject car = AICar(gm, 1);
+        CarAI ai = car.GetComponent<CarAI>();
+        EngineHost.Step();
+        Assert.False(car.GetComponent<NavMeshAgent>().enabled);
+
+        Assert.True(EngineHost.RunUntil(() => ai.currentWaypoint == 1, 15f));
+        Assert.InRange(Vector3.Distance(car.transform.position, new Vector3(3, 0.5f, 15)), 0f, 4f);
+        Assert.True(EngineHost.RunUntil(() => Vector3.Distance(car.transform.position, new Vector3(15, 0.5f, 30)) < 3f, 15f));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void AI_CarsStopWhilePlayerResetsThenGetTheirSpeedBack()
+    {
+        Kart.Ground();
+        GameplayManager gm = Kart.Race(true, 1, new Vector3(0, 0, 60));
+        Kart.Child(new GameObject("Waypoints A"), "W0", new Vector3(3, 0, 40));
+        GameObject car = AICar(gm, 1);
+        EngineHost.Run(1f);
+        Vector3 v = car.GetComponent<Rigidbody>().velocity;
+        gm.SetPlayerResetting(true);
+        EngineHost.Run(0.5f);
+        Assert.InRange(Speed(car), 0f, 0.2f);
+        gm.SetPlayerResetting(false);
+        EngineHost.Step();
+        Assert.InRange(Speed(car), v.magnitude * 0.9f, v.magnitude * 1.1f);
+    }
+
+    [Fact]
+    public void AI_BrakeZoneBrakesAICarsOnlyWhileOverItsSpeed()
+    {
+        GameObject car = new GameObject("Car");
+        Rigidbody rb = car.AddComponent<Rigidbody>();
+        CarAI ai = car.AddComponent<CarAI>();
+        ai.enabled = false;
+        Collider hull = Kart.Child(car, "car_collission", Vector3.zero).AddComponent<MeshCollider>();
+        GameObject zone = new GameObject("BrakeZone");
+        zone.AddComponent<BoxCollider>().isTrigger = true;
+        zone.AddComponent<BrakeZone>();
+
+        rb.velocity = new Vector3(0, 0, 10);
+        zone.SendMessage("OnTriggerEnter", hull);
+        Assert.Equal(0f, ai.BrakePower);
+        hull.tag = "AICar";
+        zone.SendMessage("OnTriggerEnter", hull);
+        Assert.Equal(0.5f, ai.BrakePower);
+        rb.velocity = new Vector3(0, 0, 7);
+        zone.SendMessage("OnTriggerStay", hull);
+        Assert.Equal(0f, ai.BrakePower);
+        rb.velocity = new Vector3(0, 0, 8);
+        zone.SendMessage("OnTriggerStay", hull);
+        Assert.Equal(0.5f, ai.BrakePower);
+        zone.SendMessage("OnTriggerExit", hull);
+        Assert.Equal(0f, ai.BrakePower);
+    }
+
+    [Fact]
+    public void AI_ArenaCarChasesAnotherCar()
+    {
+        Kart.Ground();
+        Singleton<GameplayManager>.Instance.SetGameMode(5);
+        GameplayManager gm = Kart.Race(true, 1);
+        new GameObject("DemolitionManager").AddComponent<CarDemolitionManager>().pickups = new ItemPickup[0];
+        GameObject target = new GameObject("Target");
+        target.transform.position = new Vector3(-12, 0.5f, 12);
+        gm.SetVehicleTransform(0, target.transform);
+        GameObject car = AICar(gm, 1);
+        Assert.True(EngineHost.RunUntil(() => Vector3.Distance(car.transform.position, target.transform.position) < 2f, 15f));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void Camera_RaceCameraTakesOverFromIntroThenFollowsBehindCar()
+    {
+        GameObject intro = new GameObject("IntroCamera");
+        intro.transform.position = new Vector3(0, 5, -10);
+        GameObject car = Player(false);
+        VehicleCameraController cam = Object.FindObjectOfType<VehicleCameraController>();
+        EngineHost.Run(3.9f);
+        Assert.False(cam.GetComponent<Camera>().enabled);
+        EngineHost.Run(0.2f);
+        Assert.True(cam.GetComponent<Camera>().enabled);
+        Assert.False(intro.activeSelf);
+
+        EngineHost.Run(3f);
+        Transform target = car.transform.Find("CameraTarget");
+        Assert.InRange(Vector3.Distance(cam.transform.position, new Vector3(0, 2.5f, -5)), 0f, 0.05f);
+        Assert.InRange(Vector3.Angle(cam.transform.forward, target.position - cam.transform.position), 0f, 0.5f);
+
+        GameplayManager.raceFinished = true;
+        EngineHost.Step();
+        Vector3 at = cam.transform.position;
+        car.transform.position = new Vector3(10, 0.5f, 10);
+        EngineHost.Run(0.5f);
+        Assert.Equal(VehicleCameraController.ECameraMode.Ending, cam.mode);
+        Assert.Equal(at, cam.transform.position);
+        Assert.InRange(Vector3.Angle(cam.transform.forward, car.transform.position - at), 0f, 0.5f);
+        GameplayManager.raceFinished = false;
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void Camera_FadeFlashesWhiteInAThirdOfASecondThenClears()
+    {
+        Player(false);
+        VehicleCameraController cam = Object.FindObjectOfType<VehicleCameraController>();
+        EngineHost.Step();
+        SpriteRenderer fade = cam.transform.GetChild(0).GetComponent<SpriteRenderer>();
+        Assert.Equal(0f, fade.color.a);
+        cam.StartFade();
+        EngineHost.Run(0.2f);
+        Assert.InRange(fade.color.a, 0.59f, 0.61f);
+        EngineHost.Run(0.14f);
+        Assert.Equal(Color.white, fade.color);
+        EngineHost.Run(0.34f);
+        Assert.Equal(0f, fade.color.a);
+    }
+
+    [Fact]
+    public void Camera_ChaseCameraSettlesBehindTargetFacingIt()
+    {
+        GameObject target = new GameObject("Car");
+        target.transform.position = new Vector3(10, 0, 10);
+        target.transform.rotation = Quaternion.Euler(0, 90, 0);
+        CarRacingCamera cam = new GameObject("Camera").AddComponent<CarRacingCamera>();
+        cam.target = target.transform;
+        EngineHost.Run(0.02f);
+        Assert.InRange(Vector3.Distance(cam.transform.position, new Vector3(0.2f, 0.04f, 0.4f)), 0f, 1e-4f);
+        EngineHost.Run(4f);
+        Assert.InRange(Vector3.Distance(cam.transform.position, new Vector3(5, 1, 10)), 0f, 0.01f);
+        Assert.InRange(Vector3.Angle(cam.transform.forward, target.transform.position - cam.transform.position), 0f, 0.5f);
+    }
+
+    [Fact]
+    public void Camera_LookAtAdjustKeepsFacingItsTarget()
+    {
+        LookAtAdjust look = new GameObject("Sign").AddComponent<LookAtAdjust>();
+        look.lookAtTarget = new GameObject("Target");
+        look.lookAtTarget.transform.position = new Vector3(0, 0, -5);
+        EngineHost.Step();
+        Assert.Equal(180f, look.transform.eulerAngles.y, 2);
+        look.lookAtTarget.transform.position = new Vector3(5, 0, 0);
+        EngineHost.Step();
+        Assert.Equal(90f, look.transform.eulerAngles.y, 2);
+    }
+
+    [Fact]
+    public void Camera_SwipeMovesCameraByMainCameraOrigin()
+    {
+        GameObject main = new GameObject("Main Camera");
+        main.tag = "MainCamera";
+        main.AddComponent<Camera>();
+        main.transform.position = new Vector3(1, 2, 3);
+        MoveCamera move = new GameObject("Rig").AddComponent<MoveCamera>();
+        move.OnSwipe(new HedgehogTeam.EasyTouch.Gesture { deltaPosition = new Vector2(30, -20) });
+        Assert.Equal(new Vector3(1, 2, 3), move.transform.position);
+    }
+
+    // An older car that keeps its race state in VehicleClass, as DeathManager reads it.
+    static GameObject Legacy(string tag, int slot)
+    {
+        GameObject car = new GameObject(tag);
+        car.SetActive(false);
+        car.tag = tag;
+        car.AddComponent<Rigidbody>();
+        VehicleClass state = car.AddComponent<VehicleClass>();
+        state.aiNum = slot;
+        state.checkpoints = new List<GameObject>();
+        Kart.Child(car, "car_collission", Vector3.zero).AddComponent<MeshCollider>();
+        Kart.Child(car, "carBody", Vector3.zero);
+        car.SetActive(true);
+        return car;
+    }
+
+    static void Container()
+    {
+        Kart.Child(new GameObject("Checkpoint Container A"), "C0", new Vector3(0, 0, 20)).AddComponent<Checkpoint>();
+    }
+
+    [Fact]
+    public void Driving_RampLayerContactLocksRotationUntilLeft()
+    {
+        EngineHost.SetLayerName(10, "Ramp");
+        Kart.Race(false, 0);
+        Container();
+        GameObject car = Legacy("Player", 0);
+        GameObject ramp = new GameObject("Ramp"), wall = new GameObject("Wall");
+        ramp.layer = 10;
+        EngineHost.Step();
+        Rigidbody rb = car.GetComponent<Rigidbody>();
+        car.SendMessage("OnCollisionStay", new Collision(wall, Vector3.zero, Vector3.zero));
+        Assert.Equal(RigidbodyConstraints.None, rb.constraints);
+        car.SendMessage("OnCollisionStay", new Collision(ramp, Vector3.zero, Vector3.zero));
+        Assert.Equal(RigidbodyConstraints.FreezeRotation, rb.constraints);
+        car.SendMessage("OnCollisionExit", new Collision(ramp, Vector3.zero, Vector3.zero));
+        Assert.Equal(RigidbodyConstraints.None, rb.constraints);
+    }
+
+    [Fact]
+    public void Falling_OffTrackPlayerIsPutBackAtLastCheckpoint()
+    {
+        RaceScene.Register();
+        GameplayManager gm = RaceScene.StartRace(GameplayManager.EGameMode.NormalRace);
+        Kart.Level(gm);
+        RaceScene.Go();
+        RaceScene.Pass(0, 0);
+        RaceScene.Pass(0, 1);
+        Transform car = gm.vehicleTransforms[0];
+        car.position = new Vector3(300, 0, 30);
+        float off = Time.time;
+        Assert.True(EngineHost.RunUntil(() => gm.PlayerIsResetting, 1.5f));
+        Assert.InRange(Time.time - off, 0.95f, 1.1f);
+        EngineHost.Run(0.4f);
+        Assert.InRange(Vector3.Distance(gm.checkpoints[1].transform.position + Vector3.up * 0.5f, car.position), 0f, 0.15f);
+        Assert.True(EngineHost.RunUntil(() => !gm.PlayerIsResetting, 1f));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Theory]
+    [InlineData(1, 2)]
+    [InlineData(3, 1)]
+    public void Falling_StoppedCarIsPutBackTwoCheckpointsBehindItsTarget(int target, int respawn)
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput));
+        EngineHost.Step();
+        car.GetComponent<CarStatsManager>().currentCheckpointNumber = target;
+        GameplayManager gm = Singleton<GameplayManager>.Instance;
+        Assert.True(EngineHost.RunUntil(() => gm.PlayerIsResetting, 1.6f));
+        EngineHost.Run(0.4f);
+        Assert.Equal(gm.checkpoints[respawn].transform.position + Vector3.up * 0.5f, car.transform.position);
+    }
+
+    [Fact]
+    public void Falling_DeathZoneGivesEachCarAFreeSlotAtItsCheckpoint()
+    {
+        Kart.Race(false, 1);
+        Container();
+        new GameObject("CheckpointManager").AddComponent<CheckpointManager>();
+        GameObject zone = new GameObject("DeathZone");
+        zone.AddComponent<BoxCollider>().isTrigger = true;
+        zone.AddComponent<DeathManager>();
+        GameObject player = Legacy("Player", 0), ai = Legacy("AICar", 1);
+        EngineHost.Step();
+        player.GetComponent<VehicleClass>().checkpointPosition = new Vector3(0, 0, 40);
+        player.GetComponent<VehicleClass>().checkpointRotation = Quaternion.Euler(0, 90, 0);
+        ai.GetComponent<VehicleClass>().checkpointPosition = new Vector3(5, 0, 10);
+        player.transform.position = ai.transform.position = new Vector3(0, -20, 0);
+
+        zone.SendMessage("OnTriggerEnter", player.transform.GetChild(0).GetComponent<Collider>());
+        zone.SendMessage("OnTriggerEnter", ai.transform.GetChild(0).GetComponent<Collider>());
+        Assert.Equal(new Vector3(0, 0, 40), player.transform.position);
+        Assert.Equal(90f, player.transform.Find("carBody").eulerAngles.y, 2);
+        Assert.Equal(new Vector3(7, 0, 10), ai.transform.position);
+        Assert.Equal(RigidbodyConstraints.FreezeAll, ai.GetComponent<Rigidbody>().constraints);
+        Assert.Equal(new[] { false, false, true, true }, CheckpointManager.instance.respawnPositionAvailable);
+        EngineHost.Run(0.12f);
+        Assert.Equal(RigidbodyConstraints.None, ai.GetComponent<Rigidbody>().constraints);
+        EngineHost.Run(2f);
+        Assert.Equal(new[] { true, true, true, true }, CheckpointManager.instance.respawnPositionAvailable);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+}
