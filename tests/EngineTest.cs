@@ -10,7 +10,6 @@ public abstract class EngineTest
 {
     protected EngineTest()
     {
-        EngineHost.Reset();
         EngineHost.PrefsFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId);
         EngineHost.Reset();
     }

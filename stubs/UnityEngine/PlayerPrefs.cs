@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: PlayerPrefs, kept in the file PlayerPrefs.txt in EngineHost.PrefsFolder
-// (written on every change), so values survive a restart of the program.
+// (written by Save and when the program quits, as Unity does), so values survive a restart of the program.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -56,7 +56,6 @@ namespace UnityEngine
         static void Set(string key, object value)
         {
             Values[key] = value;
-            Write();
         }
 
         static T Get<T>(string key, T defaultValue)
@@ -75,22 +74,29 @@ namespace UnityEngine
 
         public static void DeleteKey(string key)
         {
-            if (Values.Remove(key)) Write();
+            Values.Remove(key);
         }
 
         public static void DeleteAll()
         {
             Values.Clear();
-            Write();
         }
 
         public static void Save() { Write(); }
 
-        // Host reset: drop the values read so far; erase also deletes the saved file.
+        // Host reset: erase deletes the saved file; otherwise the program quits, which saves the
+        // values, and the next use reads them back as after a restart.
         internal static void Forget(bool erase)
         {
+            if (erase)
+            {
+                if (File.Exists(FilePath)) File.Delete(FilePath);
+            }
+            else if (values != null && loadedFrom == FilePath)
+            {
+                Write();
+            }
             values = null;
-            if (erase && File.Exists(FilePath)) File.Delete(FilePath);
         }
     }
 }
