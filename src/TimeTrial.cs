@@ -14,8 +14,6 @@ public class TimeTrial
     /// </summary>
     public float ElapsedTime { get; private set; }
 
-    private bool started;
-
     public TimeTrial(GameplayManager.ETracks track)
     {
         Track = track;
@@ -24,20 +22,18 @@ public class TimeTrial
     public void Initialize()
     {
         ElapsedTime = 0f;
-        started = false;
     }
 
     public void StartTimeTrial()
     {
         ElapsedTime = 0f;
-        started = true;
     }
 
+    /// <summary>
+    /// Called by GameplayManager every frame from GO until the finish.
+    /// </summary>
     public void Update()
     {
-        if (started)
-        {
-            ElapsedTime += Time.deltaTime;
-        }
+        ElapsedTime += Time.deltaTime;
     }
 }
