@@ -56,8 +56,7 @@ public class EffectPooler : MonoBehaviour
     /// </summary>
     public void PlaceCoinEffect(Vector3 position, Vector3 direction)
     {
-        PlayEffect(coinEffects[nextCoinEffect], position, Quaternion.LookRotation(direction));
-        nextCoinEffect = (nextCoinEffect + 1) % coinEffects.Length;
+        PlayNext(coinEffects, ref nextCoinEffect, position, Quaternion.LookRotation(direction));
     }
 
     /// <summary>
@@ -65,8 +64,7 @@ public class EffectPooler : MonoBehaviour
     /// </summary>
     public void PlaceBatteryEffect(Vector3 position, Vector3 direction)
     {
-        PlayEffect(batteryEffects[nextBatteryEffect], position, Quaternion.LookRotation(direction));
-        nextBatteryEffect = (nextBatteryEffect + 1) % batteryEffects.Length;
+        PlayNext(batteryEffects, ref nextBatteryEffect, position, Quaternion.LookRotation(direction));
     }
 
     /// <summary>
@@ -74,12 +72,17 @@ public class EffectPooler : MonoBehaviour
     /// </summary>
     public void PlaceCheckpointEffect(Transform checkpoint)
     {
-        PlayEffect(checkpointEffects[nextCheckpointEffect], checkpoint.position, checkpoint.rotation);
-        nextCheckpointEffect = (nextCheckpointEffect + 1) % checkpointEffects.Length;
+        PlayNext(checkpointEffects, ref nextCheckpointEffect, checkpoint.position, checkpoint.rotation);
     }
 
-    void PlayEffect(GameObject effect, Vector3 position, Quaternion rotation)
+    /// <summary>
+    /// Plays the pool's next copy at position, then moves the turn on to the copy after it.
+    /// </summary>
+    void PlayNext(GameObject[] pool, ref int next, Vector3 position, Quaternion rotation)
     {
+        GameObject effect = pool[next];
+        next = (next + 1) % pool.Length;
+
         effect.transform.position = position;
         effect.transform.rotation = rotation;
 
