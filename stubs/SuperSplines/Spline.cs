@@ -48,9 +48,7 @@ public class Spline : MonoBehaviour
         Vector3[] points = NodePositions();
         if (points.Length == 0)
             return transform.position;
-        float t;
-        int segment = Locate(param, points.Length, out t);
-        return interpolator.InterpolateVector(t, segment, autoClose, points, 0);
+        return PositionAt(points, param);
     }
 
     // Looks along the tangent, with the up vector blended from the two nodes' up vectors.

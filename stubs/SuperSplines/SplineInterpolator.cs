@@ -5,7 +5,7 @@ using UnityEngine;
 
 public abstract class SplineInterpolator
 {
-    // Point (derivationOrder 0) or derivative (1, 2) at t in 0..1 on the segment from nodes[index]
+    // Point (derivationOrder 0) or first derivative (1) at t in 0..1 on the segment from nodes[index]
     // to nodes[index + 1]; with autoClose the indices wrap, otherwise they stop at the ends.
     public abstract Vector3 InterpolateVector(double t, int index, bool autoClose, IList<Vector3> nodes, int derivationOrder);
 }
@@ -32,10 +32,6 @@ public class HermiteInterpolator : SplineInterpolator
         if (derivationOrder == 1)
         {
             h00 = 6 * s2 - 6 * s; h10 = 3 * s2 - 4 * s + 1; h01 = -6 * s2 + 6 * s; h11 = 3 * s2 - 2 * s;
-        }
-        else if (derivationOrder == 2)
-        {
-            h00 = 12 * s - 6; h10 = 6 * s - 4; h01 = -12 * s + 6; h11 = 6 * s - 2;
         }
         else
         {

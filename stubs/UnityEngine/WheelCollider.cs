@@ -36,16 +36,8 @@ namespace UnityEngine
         public float motorTorque { get; set; }
         public float steerAngle { get; set; }
 
-        // Substep settings are kept as given (this stand-in steps once per fixed step).
-        internal float substepSpeedThreshold;
-        internal int substepsBelowThreshold, substepsAboveThreshold;
-
-        public void ConfigureVehicleSubsteps(float speedThreshold, int stepsBelowThreshold, int stepsAboveThreshold)
-        {
-            substepSpeedThreshold = speedThreshold;
-            substepsBelowThreshold = stepsBelowThreshold;
-            substepsAboveThreshold = stepsAboveThreshold;
-        }
+        // This stand-in steps wheels once per fixed step, so substep settings change nothing.
+        public void ConfigureVehicleSubsteps(float speedThreshold, int stepsBelowThreshold, int stepsAboveThreshold) { }
 
         internal override Bounds ShapeBounds() { return SphereBounds(center, radius); }
 
