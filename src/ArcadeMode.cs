@@ -31,7 +31,7 @@ public class ArcadeMode {
 
     public void ResetProgress()
     {
-        currentLevel = 3;
+        currentLevel = 0;
         currentCar = 0;
         currentCharacter = 0; 
         SaveProgress();

@@ -173,12 +173,14 @@ public class GameGUIManager : MonoBehaviour
             gameplay.arcadeMode.LevelCompleted();
 
             // The tournament runs over the race tracks (ETracks up to SpaceRoadA); after the last
-            // one there is no next race.
+            // one there is no next race, and the finished tournament's progress is reset so the
+            // menu starts a new one.
             if (gameplay.arcadeMode.GetLevel() <= (int)GameplayManager.ETracks.SpaceRoadA)
             {
                 gameplay.arcadeMode.NextLevel();
                 return;
             }
+            gameplay.arcadeMode.ResetProgress();
         }
 
         mainMenuButton.SetActive(true);

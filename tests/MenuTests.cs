@@ -248,9 +248,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void Menu_FirstTournamentStartsNewWithoutPrompt()
     {
-        MenuScene.Preload();
-        Game.arcadeMode.SetShouldReset(false);
-        MainMenuManager mm = MenuScene.Load();
+        MainMenuManager mm = MenuScene.Open();
         MenuScene.Press(mm, "Mode");
         mm.Tournament();
         Assert.Equal(GM.EGameMode.Tournament, Game.CurrentGameMode);

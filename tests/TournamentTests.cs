@@ -75,21 +75,42 @@ public class TournamentTests : EngineTest
         Assert.False(Singleton<GameplayManager>.Instance.tournamentTime.CanPlayTournament());
     }
 
+    // From a fresh install: no prompt, the race tracks won in order, then the menu starts a new tournament.
     [Fact]
-    public void Tournament_WinningTheLastTrack_OffersTheMainMenu()
+    public void Tournament_FromFreshInstall_RacesEveryTrackInOrderThenStartsAnew()
     {
+        Scenes.RegisterMainMenu();
         RaceScene.Register();
-        RaceScene.StartRace(GameplayManager.EGameMode.Tournament, 6, g =>
-        {
-            ObscuredPrefs.SetInt("ArcadeLevel", 6);
-            g.arcadeMode.LoadProgress();
-        });
-        WinRace();
-        GameGUIManager.instance.Continue();
-        EngineHost.Run(1f);
+        new GameObject("PreloadSettings").AddComponent<PreloadSettings>();
+        EngineHost.LoadFirstScene(1);
+        EngineHost.Step();
+        GameplayManager gm = Singleton<GameplayManager>.Instance;
 
-        Assert.Equal(7, ObscuredPrefs.GetInt("ArcadeLevel"));
-        Assert.True(GameGUIManager.instance.mainMenuButton.activeSelf);
-        Assert.Equal(8, Scene());
+        for (int round = 0; round < 2; round++)
+        {
+            MainMenuManager mm = MainMenuManager.instance;
+            MenuScene.Press(mm, "Mode");
+            mm.Tournament();
+            Assert.False(mm.tounamentOptions.activeSelf);
+            Assert.Equal(0, gm.arcadeMode.GetLevel());
+            MenuScene.Press(mm, "Next");
+            mm.ContinueWithStartGame();
+            for (int track = 0; track <= (int)GameplayManager.ETracks.SpaceRoadA; track++)
+            {
+                Assert.True(EngineHost.RunUntil(() => Scene() == RaceScene.TrackScene + track, 5f));
+                EngineHost.Step();
+                Assert.Equal((GameplayManager.ETracks)track, gm.CurrentTrack);
+                if (round == 1 && track == 1)
+                    return;
+                WinRace();
+                GameGUIManager.instance.Continue();
+            }
+            EngineHost.Run(1f);
+            Assert.True(GameGUIManager.instance.mainMenuButton.activeSelf);
+            Assert.Equal(0, ObscuredPrefs.GetInt("ArcadeLevel"));
+            GameGUIManager.instance.GoToMainMenu();
+            EngineHost.Step();
+            Assert.Equal(1, Scene());
+        }
     }
 }
