@@ -155,6 +155,10 @@ public class CarStatsManager : MonoBehaviour
 
 	void Update () 
 	{
+		// The lap clock starts at GO.
+		if (!GameplayManager.Instance.MatchStarted)
+			lapStartTime = Time.time;
+
 		#region BoostModifiers
 
 		if (_activatedBoosting) 

@@ -28,6 +28,10 @@ public class GameGUIManager : MonoBehaviour
     public Text finishingPositionText;
     public Text[] lapTimeTexts;
     public Text overallTimeText;
+    /// <summary>
+    /// The track's best time, shown on the time trial's panel.
+    /// </summary>
+    public Text bestTimeText;
     public Text coinsEarnedText;
     public Text demolitionPointsText;
     public GameObject goldMedal;
@@ -117,6 +121,8 @@ public class GameGUIManager : MonoBehaviour
             if (gameplay.CurrentGameMode == GameplayManager.EGameMode.TimeTrial)
             {
                 overallTime = gameplay.timeTrial.ElapsedTime;
+                gameplay.timeTrial.SaveBestTime();
+                bestTimeText.text = FormatTime(gameplay.timeTrial.BestTime);
             }
 
             overallTimeText.text = FormatTime(overallTime);

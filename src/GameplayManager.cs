@@ -597,6 +597,7 @@ public class GameplayManager : Singleton<GameplayManager> {
         currentOrder[listNum].LapNumber = LapNumber[player];
         currentOrder[listNum].DistanceToCheckpoint = DistanceToCheckpoint[player];
         currentOrder[listNum].numClass = player;
+        positionsTexts[listNum].text = CarNames[player];
     }
 
     public void StartGame(int level)
@@ -683,6 +684,8 @@ public class GameplayManager : Singleton<GameplayManager> {
             }
 
             StartCoroutine(StartCountDown());
+            // The track's positions board: one Text per racer.
+            Start();
 
             // timeTrial exists only after StartGame ran with TimeTrial selected. Entering this
             // mode any other way leaves it null here.

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The player's clock in a time trial. GameplayManager creates it for the chosen track, initializes
-/// it when the track loads, starts it at GO and ticks it every frame while the race runs.
+/// it when the track loads, starts it at GO and ticks it every frame while the race runs. The
+/// track's best time is kept in prefs across launches.
 /// </summary>
 public class TimeTrial
 {
@@ -13,6 +14,14 @@ public class TimeTrial
     /// Update).
     /// </summary>
     public float ElapsedTime { get; private set; }
+
+    /// <summary>
+    /// The fastest finished run on this track; 0 while there is none.
+    /// </summary>
+    public float BestTime
+    {
+        get { return PlayerPrefs.GetFloat("TimeTrialBest" + Track, 0f); }
+    }
 
     public TimeTrial(GameplayManager.ETracks track)
     {
@@ -35,5 +44,17 @@ public class TimeTrial
     public void Update()
     {
         ElapsedTime += Time.deltaTime;
+    }
+
+    /// <summary>
+    /// Called once the run is finished: a first run, or one faster than the best, becomes the best.
+    /// </summary>
+    public void SaveBestTime()
+    {
+        if (BestTime == 0f || ElapsedTime < BestTime)
+        {
+            PlayerPrefs.SetFloat("TimeTrialBest" + Track, ElapsedTime);
+            PlayerPrefs.Save();
+        }
     }
 }

@@ -229,6 +229,7 @@ public static class RaceScene
         gui.finishingPositionText = Label("FinishingPosition", end);
         gui.lapTimeTexts = new Text[] { Label("Lap1", end), Label("Lap2", end), Label("Lap3", end) };
         gui.overallTimeText = Label("OverallTime", end);
+        gui.bestTimeText = Label("BestTime", end);
         gui.coinsEarnedText = Label("CoinsEarned", end);
         gui.demolitionPointsText = Label("DemolitionPoints", end);
         gui.goldMedal = Make("GoldMedal", end.transform);

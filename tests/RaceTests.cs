@@ -77,7 +77,9 @@ public class RaceTests : EngineTest
             car.turnRadiusMod = 1.2f;
             car.tireFrictionMod = 0.5f;
             car.carWeightMod = 2f;
+            car.maxSpeedMod = 0.9f;
             CharModifiers character = new GameObject("CharMods").AddComponent<CharModifiers>();
+            character.maxSpeedMod = 0.9f;
             character.turnRadiusMod = 0.5f;
             character.carWeightMod = 1.5f;
             g.SetCarModifiers(0, car);
@@ -112,6 +114,7 @@ public class RaceTests : EngineTest
 
         Assert.Same(player.transform, GameObject.Find("PlayerCamera").GetComponent<BRIDAVEX.VehicleCameraController>().target);
         EngineHost.Run(4.5f);
+        Assert.Equal(27.78f * 0.9f * 0.9f, vc.maxSpeedForward, 3);
         Assert.True(GameObject.Find("PlayerCamera").GetComponent<Camera>().enabled);
         Assert.Null(GameObject.Find("IntroCamera"));
         Assert.Empty(EngineHost.Exceptions);
@@ -175,6 +178,7 @@ public class RaceTests : EngineTest
             EngineHost.Run(2f);
             RaceScene.Laps(0, 1);
         }
+        Assert.Equal(2f, gm.lapTimes[0, 0], 2);
         Assert.Equal(2f, gm.lapTimes[0, 2], 2);
         Assert.True(GameplayManager.raceFinished);
         Assert.Equal("AICar", gm.vehicleTransforms[0].FindChild("car_collission").tag);
@@ -217,6 +221,22 @@ public class RaceTests : EngineTest
         Assert.DoesNotContain("WinFanfare", Sounds());
         Assert.Equal(fanfare != null, Sounds().Contains("LoseFanfare"));
         Assert.Contains("LogEvent: Track BackyardA - Player Position " + (ahead + 1), Events());
+    }
+
+    // The positions board names the racers in race order and follows an overtake.
+    [Fact]
+    public void RaceProgress_PositionsBoard_NamesRacersInRaceOrder()
+    {
+        GameplayManager gm = Race(GameplayManager.EGameMode.NormalRace);
+        UnityEngine.UI.Text[] board = GameObject.Find("Game Canvas - Positions/Positions").GetComponentsInChildren<UnityEngine.UI.Text>();
+        RaceScene.Go();
+        RaceScene.Pass(0, 0);
+        EngineHost.Step();
+        Assert.Equal("Bugzie", board[0].text);
+        RaceScene.Pass(2, 0);
+        RaceScene.Pass(2, 1);
+        EngineHost.Step();
+        Assert.Equal(new[] { "Princess Party", "Bugzie" }, board.Take(2).Select(t => t.text));
     }
 
     [Fact]
@@ -322,7 +342,32 @@ public class RaceTests : EngineTest
         Assert.Equal(elapsed, gm.timeTrial.ElapsedTime);
         Assert.True(GameGUIManager.instance.endgamePanels[0].activeSelf);
         Assert.Equal(string.Format(System.Globalization.CultureInfo.InvariantCulture, "0:{0:00.00}", elapsed), GameGUIManager.instance.overallTimeText.text);
+        Assert.Equal("0:02.00", GameGUIManager.instance.lapTimeTexts[0].text);
         Assert.DoesNotContain("WinFanfare", Sounds());
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // A launch, one time trial driven for the given seconds; returns its time and the best time shown.
+    static string[] TimeTrialRun(float seconds)
+    {
+        EngineHost.Reset(true);
+        Race(GameplayManager.EGameMode.TimeTrial);
+        RaceScene.Go();
+        EngineHost.Run(seconds);
+        RaceScene.Laps(0, 3);
+        EngineHost.Run(3.1f);
+        return new[] { GameGUIManager.instance.overallTimeText.text, GameGUIManager.instance.bestTimeText.text };
+    }
+
+    [Fact]
+    public void TimeTrial_BestTimeIsKeptAcrossLaunchesAndOnlyAFasterRunReplacesIt()
+    {
+        string[] slow = TimeTrialRun(3f);
+        Assert.Equal(slow[0], slow[1]);
+        string[] fast = TimeTrialRun(2f);
+        Assert.Equal(fast[0], fast[1]);
+        Assert.NotEqual(slow[0], fast[0]);
+        string[] slower = TimeTrialRun(2.5f);
+        Assert.Equal(fast[0], slower[1]);
     }
 }

@@ -202,6 +202,8 @@ namespace BRIDAVEX
 
         private void Start()
         {
+            // Start runs after LevelCheck has applied the car's and the character's modifiers.
+            baseMaxSpeed = maxSpeedForward;
             if (this.CompareTag("Player"))
             {
                 // Only the player finds its camera, by name; other cars leave cameraController
@@ -212,7 +214,6 @@ namespace BRIDAVEX
 
         private void OnEnable()
         {  
-            baseMaxSpeed = maxSpeedForward;
             carStats = GetComponent<CarStatsManager>();
             audio = GetComponent<AudioSource>();
             audio.volume = GlobalManager.AudioVolume;
@@ -284,8 +285,8 @@ namespace BRIDAVEX
         {
             if (carStats.GetIsBoostActivated() || carStats.fallingBehind)
             {
-                // maxSpeedForward is rebuilt from baseMaxSpeed every frame, so only the value
-                // present at OnEnable counts as the base.
+                // maxSpeedForward is rebuilt every frame from baseMaxSpeed, the modified top
+                // speed taken in Start.
                 maxSpeedForward = baseMaxSpeed + carStats.GetCoinSpeed() + carStats._MaxSpeedForwardIncrease;
             }
             else if(carStats.gettingAhead)
