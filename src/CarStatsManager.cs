@@ -202,9 +202,9 @@ public class CarStatsManager : MonoBehaviour
 		// apply extra vertical force while airborne
 		if (GameplayManager.Instance.MatchStarted && _vehicleController._groundedWheels <= 0) 
 		{
-			// Vertical velocity change scaled by deltaTime, so about 150 units per second is added
-			// while no wheel touches the ground.
-			rb.AddForce (0f, 150f * Time.deltaTime, 0f, ForceMode.VelocityChange);
+			// Vertical velocity change scaled by deltaTime, so about 150 units per second of
+			// downward speed is added while no wheel touches the ground, bringing the car back down.
+			rb.AddForce (0f, -150f * Time.deltaTime, 0f, ForceMode.VelocityChange);
 		}
 
 		ShadowPlacer ();

@@ -32,9 +32,9 @@ public class DeathManager : MonoBehaviour {
 
 			rb = (col.transform.parent.gameObject.GetComponent<Rigidbody>() as Rigidbody);
 			rb.constraints = RigidbodyConstraints.FreezeAll;
-			col.transform.parent.position = col.transform.parent.gameObject.GetComponent<VehicleClass>().checkpointPosition + CheckpointManager.instance.respawnPosition[i];
-			col.transform.parent.rotation = col.transform.parent.gameObject.GetComponent<VehicleClass>().checkpointRotation;
-			col.transform.parent.FindChild("carBody").eulerAngles = new Vector3(0,col.transform.parent.gameObject.GetComponent<VehicleClass>().checkpointRotation.eulerAngles.y,
+			col.transform.parent.position = col.transform.parent.gameObject.GetComponent<CarStatsManager>().checkpointPosition + CheckpointManager.instance.respawnPosition[i];
+			col.transform.parent.rotation = col.transform.parent.gameObject.GetComponent<CarStatsManager>().checkpointRotation;
+			col.transform.parent.FindChild("carBody").eulerAngles = new Vector3(0,col.transform.parent.gameObject.GetComponent<CarStatsManager>().checkpointRotation.eulerAngles.y,
 				0);
 
 			StartCoroutine(UnfreezeRigidBody(i, rb));

@@ -25,10 +25,16 @@ public class GUIButtons : MonoBehaviour
 
     /// <summary>
     /// The boost button's click: the player's car (GameplayManager slot 0) boosts when its battery
-    /// is full.
+    /// is full. A battery that is not full is filled by spending one saved turbo, if there is one.
     /// </summary>
     public void Boost()
     {
-        Singleton<GameplayManager>.Instance.vehicleTransforms[0].GetComponent<CarStatsManager>().StartBoost();
+        CarStatsManager stats = Singleton<GameplayManager>.Instance.vehicleTransforms[0].GetComponent<CarStatsManager>();
+        if (stats.boostAmount < 100 && Singleton<GlobalManager>.Instance.GetTurbo() > 0)
+        {
+            Singleton<GlobalManager>.Instance.AddTurbo(-1);
+            stats.boostAmount = 100f;
+        }
+        stats.StartBoost();
     }
 }

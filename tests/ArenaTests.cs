@@ -12,7 +12,6 @@ public class ArenaTests : EngineTest
         RaceScene.Register();
         Singleton<LocalizationManager>.Instance.ToString();
         gm = RaceScene.StartRace(GameplayManager.EGameMode.Arena);
-        Kart.Level(gm);
         RaceScene.Go();
         dm = Object.FindObjectOfType<CarDemolitionManager>();
     }

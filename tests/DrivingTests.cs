@@ -41,17 +41,6 @@ static class Kart
         return gm;
     }
 
-    // The stand-in has no suspension to keep a race scene's cars level.
-    public static void Level(GameplayManager gm)
-    {
-        foreach (Transform car in gm.vehicleTransforms)
-        {
-            car.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
-            car.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
-            car.rotation = Quaternion.Euler(0, car.eulerAngles.y, 0);
-        }
-    }
-
     // Inactive until the caller activates it, so inspector fields can be set first.
     public static GameObject Build(string tag = "AICar", Vector3 at = default(Vector3))
     {
@@ -235,19 +224,6 @@ public class DrivingTests : EngineTest
         Assert.Equal(drive, vc.maxDriveForce, 3);
     }
 
-    [Fact]
-    public void Driving_BoostWithBatteryBelowFullDoesNothing()
-    {
-        GameObject car = Player(true, typeof(VehicleStandardInput));
-        CarStatsManager stats = car.GetComponent<CarStatsManager>();
-        EngineHost.Step();
-        stats.boostAmount = 99f;
-        stats.StartBoost();
-        EngineHost.Step();
-        Assert.False(stats.GetIsBoostActivated());
-        Assert.Equal(99f, stats.boostAmount);
-    }
-
     [Theory]
     [InlineData(VehicleNitro.Mode.Acceleration, 0f, 5f)]
     [InlineData(VehicleNitro.Mode.Impulse, 0f, 10f)]
@@ -314,7 +290,7 @@ public class DrivingTests : EngineTest
         EngineHost.Step();
         Assert.Equal(RigidbodyConstraints.FreezeAll, car.GetComponent<Rigidbody>().constraints);
         EngineHost.Run(0.4f);
-        Assert.Equal(new Vector3(0, 0.5f, 150), car.transform.position);
+        Assert.InRange(Vector3.Distance(new Vector3(0, 0.5f, 150), car.transform.position), 0f, 0.05f);
         Assert.Equal(90f, car.transform.eulerAngles.y, 2);
         Assert.True(car.GetComponent<VehicleController>().resetTime > 1f);
         Assert.Contains("O reset", EngineHost.Log);
@@ -424,7 +400,7 @@ public class DrivingTests : EngineTest
 
         EngineHost.Run(3f);
         Transform target = car.transform.Find("CameraTarget");
-        Assert.InRange(Vector3.Distance(cam.transform.position, new Vector3(0, 2.5f, -5)), 0f, 0.05f);
+        Assert.InRange(Vector3.Distance(cam.transform.position, car.transform.position + new Vector3(0, 2f, -5)), 0f, 0.05f);
         Assert.InRange(Vector3.Angle(cam.transform.forward, target.position - cam.transform.position), 0f, 0.5f);
 
         GameplayManager.raceFinished = true;
@@ -485,15 +461,21 @@ public class DrivingTests : EngineTest
     }
 
     [Fact]
-    public void Camera_SwipeMovesCameraByMainCameraOrigin()
+    public void Camera_SwipeMovesCameraOppositeToTheSwipe()
     {
         GameObject main = new GameObject("Main Camera");
         main.tag = "MainCamera";
         main.AddComponent<Camera>();
         main.transform.position = new Vector3(1, 2, 3);
         MoveCamera move = new GameObject("Rig").AddComponent<MoveCamera>();
-        move.OnSwipe(new HedgehogTeam.EasyTouch.Gesture { deltaPosition = new Vector2(30, -20) });
-        Assert.Equal(new Vector3(1, 2, 3), move.transform.position);
+        move.OnSwipe(new HedgehogTeam.EasyTouch.Gesture { deltaPosition = new Vector2(-30, 0) });
+        Vector3 afterLeft = move.transform.position;
+        move.OnSwipe(new HedgehogTeam.EasyTouch.Gesture { deltaPosition = new Vector2(30, 0) });
+
+        Assert.True(afterLeft.x > 1f);
+        Assert.Equal(0f, afterLeft.y, 4);
+        Assert.Equal(0f, afterLeft.z, 4);
+        Assert.InRange(move.transform.position.magnitude, 0f, 0.001f);
     }
 
     // An older car that keeps its race state in VehicleClass, as DeathManager reads it.
@@ -541,12 +523,11 @@ public class DrivingTests : EngineTest
     {
         RaceScene.Register();
         GameplayManager gm = RaceScene.StartRace(GameplayManager.EGameMode.NormalRace);
-        Kart.Level(gm);
         RaceScene.Go();
         RaceScene.Pass(0, 0);
         RaceScene.Pass(0, 1);
         Transform car = gm.vehicleTransforms[0];
-        car.position = new Vector3(300, 0, 30);
+        car.position = new Vector3(1300, 0, 30);
         float off = Time.time;
         Assert.True(EngineHost.RunUntil(() => gm.PlayerIsResetting, 1.5f));
         Assert.InRange(Time.time - off, 0.95f, 1.1f);
@@ -567,30 +548,28 @@ public class DrivingTests : EngineTest
         GameplayManager gm = Singleton<GameplayManager>.Instance;
         Assert.True(EngineHost.RunUntil(() => gm.PlayerIsResetting, 1.6f));
         EngineHost.Run(0.4f);
-        Assert.Equal(gm.checkpoints[respawn].transform.position + Vector3.up * 0.5f, car.transform.position);
+        Assert.InRange(Vector3.Distance(gm.checkpoints[respawn].transform.position + Vector3.up * 0.5f, car.transform.position), 0f, 0.05f);
     }
 
     [Fact]
     public void Falling_DeathZoneGivesEachCarAFreeSlotAtItsCheckpoint()
     {
-        Kart.Race(false, 1);
-        Container();
-        new GameObject("CheckpointManager").AddComponent<CheckpointManager>();
-        GameObject zone = new GameObject("DeathZone");
-        zone.AddComponent<BoxCollider>().isTrigger = true;
-        zone.AddComponent<DeathManager>();
-        GameObject player = Legacy("Player", 0), ai = Legacy("AICar", 1);
-        EngineHost.Step();
-        player.GetComponent<VehicleClass>().checkpointPosition = new Vector3(0, 0, 40);
-        player.GetComponent<VehicleClass>().checkpointRotation = Quaternion.Euler(0, 90, 0);
-        ai.GetComponent<VehicleClass>().checkpointPosition = new Vector3(5, 0, 10);
-        player.transform.position = ai.transform.position = new Vector3(0, -20, 0);
+        RaceScene.Register();
+        GameplayManager gm = RaceScene.StartRace(GameplayManager.EGameMode.NormalRace);
+        gm.checkpoints[1].transform.rotation = Quaternion.Euler(0, 90, 0);
+        RaceScene.Go();
+        RaceScene.Pass(0, 0);
+        RaceScene.Pass(0, 1);
+        RaceScene.Pass(1, 0);
+        GameObject zone = GameObject.Find("DeathZone");
+        Transform player = gm.vehicleTransforms[0], ai = gm.vehicleTransforms[1];
+        player.position = ai.position = new Vector3(0, -20, 0);
 
-        zone.SendMessage("OnTriggerEnter", player.transform.GetChild(0).GetComponent<Collider>());
-        zone.SendMessage("OnTriggerEnter", ai.transform.GetChild(0).GetComponent<Collider>());
-        Assert.Equal(new Vector3(0, 0, 40), player.transform.position);
-        Assert.Equal(90f, player.transform.Find("carBody").eulerAngles.y, 2);
-        Assert.Equal(new Vector3(7, 0, 10), ai.transform.position);
+        zone.SendMessage("OnTriggerEnter", player.Find("car_collission").GetComponent<Collider>());
+        zone.SendMessage("OnTriggerEnter", ai.Find("car_collission").GetComponent<Collider>());
+        Assert.Equal(new Vector3(0, 0, 40), player.position);
+        Assert.Equal(90f, player.Find("carBody").eulerAngles.y, 2);
+        Assert.Equal(new Vector3(2, 0, 20), ai.position);
         Assert.Equal(RigidbodyConstraints.FreezeAll, ai.GetComponent<Rigidbody>().constraints);
         Assert.Equal(new[] { false, false, true, true }, CheckpointManager.instance.respawnPositionAvailable);
         EngineHost.Run(0.12f);
@@ -598,5 +577,66 @@ public class DrivingTests : EngineTest
         EngineHost.Run(2f);
         Assert.Equal(new[] { true, true, true, true }, CheckpointManager.instance.respawnPositionAvailable);
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Every car of a race stays on its wheels on the road under its own downforce, and none is reset.
+    [Fact]
+    public void Driving_RaceCarsAtFullThrottleStayOnTheirWheelsForThirtySeconds()
+    {
+        RaceScene.Register();
+        GameplayManager gm = RaceScene.StartRace(GameplayManager.EGameMode.NormalRace);
+        RaceScene.Go();
+        EngineHost.SetAxis("Vertical", 1f);
+        for (int frame = 0; frame < 1500; frame++)
+        {
+            EngineHost.Step();
+            foreach (Transform car in gm.vehicleTransforms)
+            {
+                Assert.InRange(car.position.y, 0.25f, 0.35f);
+                Assert.NotEqual(RigidbodyConstraints.FreezeAll, car.GetComponent<Rigidbody>().constraints);
+            }
+        }
+        Assert.True(gm.vehicleTransforms[0].position.z > 400f);
+        Assert.False(gm.PlayerIsResetting);
+    }
+
+    [Fact]
+    public void Driving_CarDroppedAboveTheRoadLandsOnItsWheels()
+    {
+        RaceScene.Register();
+        GameplayManager gm = RaceScene.StartRace(GameplayManager.EGameMode.NormalRace);
+        RaceScene.Go();
+        Transform car = gm.vehicleTransforms[0];
+        VehicleController vc = car.GetComponent<VehicleController>();
+        float rest = car.position.y;
+        car.position += Vector3.up * 2f;
+        EngineHost.Step();
+        Assert.Equal(0, vc._groundedWheels);
+        EngineHost.Run(1f);
+        Assert.Equal(4, vc._groundedWheels);
+        Assert.InRange(car.position.y, rest - 0.05f, rest + 0.05f);
+    }
+
+    // The boost button spends a saved turbo to fill a battery that is not full; with none left it does nothing.
+    [Fact]
+    public void Driving_BoostButtonSpendsASavedTurboOnABatteryNotFull()
+    {
+        RaceScene.Register();
+        GameplayManager gm = RaceScene.StartRace(GameplayManager.EGameMode.NormalRace);
+        Singleton<GlobalManager>.Instance.AddTurbo(1);
+        RaceScene.Go();
+        CarStatsManager stats = gm.vehicleTransforms[0].GetComponent<CarStatsManager>();
+        stats.boostAmount = 40f;
+        GUIButtons.instance.Boost();
+        Assert.True(stats.GetIsBoostActivated());
+        Assert.Equal(100f, stats.boostAmount);
+        Assert.Equal(0, (int)Singleton<GlobalManager>.Instance.GetTurbo());
+        Assert.Equal(0, CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("AmountOfTurbo", -1));
+
+        EngineHost.Run(1.5f);
+        Assert.False(stats.GetIsBoostActivated());
+        GUIButtons.instance.Boost();
+        Assert.False(stats.GetIsBoostActivated());
+        Assert.Equal(0f, stats.boostAmount);
     }
 }

@@ -204,7 +204,7 @@ public static class RaceScene
     {
         GameObject floor = Make("Track", null, new Vector3(0, -0.6f, 0));
         floor.layer = 8;
-        floor.AddComponent<BoxCollider>().size = new Vector3(400, 1, 400);
+        floor.AddComponent<BoxCollider>().size = new Vector3(2000, 1, 2000);
         GameObject starts = Make("StartPositionsA");
         for (int i = 0; i < 4; i++)
             Make("Start" + i, starts.transform, new Vector3(i * 2.5f - 3.75f, 0, -2 * i));

@@ -19,9 +19,12 @@ public class VehicleHelperTests : EngineTest
         return car;
     }
 
+    // No spring or damper, so only the antiroll bar pushes the body.
     static WheelCollider Wheel(GameObject body, float x)
     {
-        return Kart.Child(body, "Wheel", new Vector3(x, 0, 0)).AddComponent<WheelCollider>();
+        WheelCollider wheel = Kart.Child(body, "Wheel", new Vector3(x, 0, 0)).AddComponent<WheelCollider>();
+        wheel.suspensionSpring = new JointSpring();
+        return wheel;
     }
 
     [Fact]

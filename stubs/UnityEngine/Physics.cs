@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Physics queries and stepping. Raycast and SphereCast test a ray against the world
 // axis-aligned boxes of enabled colliders on active objects (layer masks respected, nearest hit reported);
-// Step moves rigidbodies. No gravity is applied and there is no collision response.
+// Step lets grounded wheels hold their bodies up, then moves rigidbodies. No gravity is applied and there is no
+// collision response.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -133,9 +134,14 @@ namespace UnityEngine
             return n;
         }
 
-        // Called by EngineHost after each FixedUpdate pass: moves every rigidbody on an active object.
+        // Called by EngineHost after each FixedUpdate pass: grounded wheels push their bodies, then every rigidbody on an
+        // active object moves.
         internal static void Step(float dt)
         {
+            foreach (WheelCollider wheel in Object.FindObjectsOfType<WheelCollider>())
+            {
+                wheel.Suspend();
+            }
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 body.Integrate(dt);

@@ -1,11 +1,13 @@
 // Stand-in for the Unity engine: WheelCollider and its data (WheelHit, WheelFrictionCurve, JointSpring). Settings and
 // torques are stored; GetGroundHit casts straight down the wheel's suspension and reports the ground it finds
-// within suspensionDistance + radius. The wheel applies no forces of its own.
+// within suspensionDistance + radius. A grounded wheel holds its body up with its suspension spring and damper
+// (Suspend, each fixed step); it applies no tire forces of its own.
 namespace UnityEngine
 {
     public struct JointSpring
     {
         public float spring;
+        public float damper;
         public float targetPosition;
     }
 
@@ -30,7 +32,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float suspensionDistance { get; set; } = 0.3f;
-        public JointSpring suspensionSpring { get; set; } = new JointSpring { spring = 35000f, targetPosition = 0.5f };
+        public JointSpring suspensionSpring { get; set; } = new JointSpring { spring = 35000f, damper = 4500f, targetPosition = 0.5f };
         public WheelFrictionCurve forwardFriction { get; set; } = new WheelFrictionCurve { stiffness = 1f };
         public WheelFrictionCurve sidewaysFriction { get; set; } = new WheelFrictionCurve { stiffness = 1f };
         public float motorTorque { get; set; }
@@ -68,6 +70,25 @@ namespace UnityEngine
                 float speed = Vector3.Dot(body.GetPointVelocity(origin), SteeredForward());
                 return speed / (2f * Mathf.PI * radius) * 60f;
             }
+        }
+
+        // Called by Physics.Step before the bodies move. A grounded wheel pushes its body along the suspension toward
+        // the spring's rest compression (targetPosition x suspensionDistance, 1 being fully compressed), damped by the
+        // body's speed along it. The stand-in has no gravity, so above the rest point the spring pulls the body down
+        // as the weight it carries would. At full compression the suspension's hard stop takes away the speed toward
+        // the ground.
+        internal void Suspend()
+        {
+            Rigidbody body = attachedRigidbody;
+            WheelHit hit;
+            if (body == null || body.isKinematic || !GetGroundHit(out hit)) return;
+            Vector3 up = transform.up, origin = transform.TransformPoint(center);
+            float compression = Mathf.Clamp(suspensionDistance + radius - Vector3.Distance(origin, hit.point), 0f, suspensionDistance);
+            JointSpring s = suspensionSpring;
+            float push = s.spring * (compression - s.targetPosition * suspensionDistance) - s.damper * Vector3.Dot(body.GetPointVelocity(origin), up);
+            body.AddForceAtPosition(up * push, origin);
+            float towardGround = Vector3.Dot(body.velocity, up);
+            if (compression >= suspensionDistance && towardGround < 0f) body.velocity -= up * towardGround;
         }
 
         Vector3 SteeredForward() { return transform.rotation * (Quaternion.AngleAxis(steerAngle, Vector3.up) * Vector3.forward); }
