@@ -270,6 +270,9 @@ public static class Scenes
         dialogs.staticCanvasTextCar = Add<Text>("StaticTextCar", Make("StaticCanvasCar", null, false).transform);
         mm.dynamicCanvas = Make("DynamicCanvas", null, false);
         dialogs.dynamicCanvasText = Add<Text>("DynamicText", mm.dynamicCanvas.transform);
+        // On an Arabic system the dialogs are laid out right to left.
+        foreach (Text dialog in new[] { dialogs.staticCanvasText, dialogs.staticCanvasTextCar, dialogs.dynamicCanvasText })
+            dialog.gameObject.AddComponent<LocalizationAlignment>();
 
         // Sound: one clip per effect, one voice per character and one horn per car.
         SoundManager sound = Make("SoundManager").AddComponent<SoundManager>();

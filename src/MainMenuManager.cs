@@ -171,6 +171,10 @@ public class MainMenuManager : MonoBehaviour {
 		}
 		Singleton<GameplayManager>.Instance.SetTrack(0);
 
+		// The saved music and sound settings (read by SoundManager) are applied to the mixer.
+		_MUSIC.audioMixer.SetFloat ("music_volume", SoundManager.gMusicEnabled ? 0.0f : -80.0f);
+		_SFX.audioMixer.SetFloat ("sfx_volume", SoundManager.gSoundEnabled ? 0.0f : -80.0f);
+
 		// While the tournament cooldown is running, the stand is greyed out and a countdown ticks.
 		// Otherwise the timer's panel two levels up is hidden.
 		if(!Singleton<GameplayManager>.Instance.tournamentTime.CanPlayTournament())

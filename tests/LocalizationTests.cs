@@ -7,7 +7,7 @@ using Dialog = LocalizationManager.DialogName;
 
 public class LocalizationTests : EngineTest, System.IDisposable
 {
-    // Only the English file ships; a German one (without "Exit") is laid beside it for these tests.
+    // The English and Arabic files ship; a German one (without "Exit") is laid beside them for these tests.
     static readonly string germanFile = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Localization", "Dialog_de.xml");
 
     public LocalizationTests()
@@ -50,6 +50,7 @@ public class LocalizationTests : EngineTest, System.IDisposable
     [Theory]
     [InlineData(SystemLanguage.English, LocalizationManager.DeviceLanguage.English, "Pick a car.")]
     [InlineData(SystemLanguage.German, LocalizationManager.DeviceLanguage.German, "Wähle ein Auto.")]
+    [InlineData(SystemLanguage.Arabic, LocalizationManager.DeviceLanguage.Arabic, "اختر سيارة.")]
     [InlineData(SystemLanguage.French, LocalizationManager.DeviceLanguage.French, "Pick a car.")]
     [InlineData(SystemLanguage.Unknown, LocalizationManager.DeviceLanguage.English, "Pick a car.")]
     public void Label_TakesDialogFileOfSystemLanguage_ElseEnglish(SystemLanguage system, LocalizationManager.DeviceLanguage language, string expected)
@@ -90,15 +91,16 @@ public class LocalizationTests : EngineTest, System.IDisposable
     [Fact]
     public void Alignment_Arabic_HidesThenShowsTextRewrappedRightToLeft()
     {
-        Text lap = null;
+        Text lap = null, label = null;
         EngineHost.RegisterScene(1, "Race", () =>
         {
             lap = new GameObject("Lap").AddComponent<Text>();
             lap.text = "Lap 2";
             lap.gameObject.AddComponent<LocalizationAlignment>();
+            label = Label(Dialog.CarDialog);
+            label.gameObject.AddComponent<LocalizationAlignment>();
         });
-        // No Arabic file ships: the English texts are used, laid out right to left.
-        Assert.Equal("Pick a car.", LoadLabels(SystemLanguage.Arabic, Dialog.CarDialog)[0].text);
+        LoadLabels(SystemLanguage.Arabic, Dialog.CarDialog);
         SceneManager.LoadScene(1);
 
         Assert.False(lap.enabled);
@@ -110,7 +112,23 @@ public class LocalizationTests : EngineTest, System.IDisposable
         EngineHost.Step();
         Assert.True(lap.enabled);
         Assert.Equal("\u0661\u0663 paL", lap.text);
+        Assert.Equal(".ةرايس رتخا", label.text);
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // From the start on an Arabic system, the menu's dialog shows the Arabic text laid out right to left.
+    [Fact]
+    public void Arabic_MenuDialogFromTheStartIsArabicRightToLeft()
+    {
+        EngineHost.SystemLanguage = SystemLanguage.Arabic;
+        Scenes.RegisterIntro();
+        Scenes.RegisterMainMenu();
+        EngineHost.LoadFirstScene(0);
+        Assert.True(EngineHost.RunUntil(() => MainMenuManager.instance != null && Object.FindObjectOfType<LoadMainMenu>() == null, 30f));
+        MenuScene.Press(MainMenuManager.instance, "Mode");
+        EngineHost.Run(1f);
+
+        Assert.Equal("ةقيرط رتخا\n.بعللا", DialogManager.instance.staticCanvasText.text);
     }
 
     static GameObject GameDescScene(int mode, out Text text)

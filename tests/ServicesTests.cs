@@ -41,25 +41,39 @@ public class ServicesTests : EngineTest
         return GameObject.Find(button).GetComponent<Renderer>().sharedMaterial.name;
     }
 
+    static float Volume(UnityEngine.Audio.AudioMixerGroup group, string parameter)
+    {
+        float volume;
+        Assert.True(group.audioMixer.GetFloat(parameter, out volume));
+        return volume;
+    }
+
+    // Music and sound off, then on again: each setting holds on the mixer and the buttons after a restart.
     [Fact]
-    public void ToggleMusic_MutesMusicSwapsButton_ReadBackNextLaunch()
+    public void ToggleMusicAndSFX_SettingsLastAcrossLaunches()
     {
         MainMenuManager mm = Launch();
         Assert.Equal("MusicOn", Shown("MusicButton"));
-
         mm.ToggleMusic();
         EngineHost.Step();
-
-        float volume;
-        Assert.True(mm._MUSIC.audioMixer.GetFloat("music_volume", out volume));
-        Assert.Equal(-80f, volume);
+        Assert.Equal(-80f, Volume(mm._MUSIC, "music_volume"));
         Assert.Equal("MusicOff", Shown("MusicButton"));
         Assert.Equal("SoundOn", Shown("SoundButton"));
+        mm.ToggleSFX();
 
-        Relaunch();
-        Assert.False(SoundManager.gMusicEnabled);
-        Assert.True(SoundManager.gSoundEnabled);
-        Assert.Equal("MusicOff", Shown("MusicButton"));
+        foreach (bool on in new[] { false, true })
+        {
+            Relaunch();
+            mm = MainMenuManager.instance;
+            Assert.Equal(on, SoundManager.gMusicEnabled);
+            Assert.Equal(on, SoundManager.gSoundEnabled);
+            Assert.Equal(on ? 0f : -80f, Volume(mm._MUSIC, "music_volume"));
+            Assert.Equal(on ? 0f : -80f, Volume(mm._SFX, "sfx_volume"));
+            Assert.Equal(on ? "MusicOn" : "MusicOff", Shown("MusicButton"));
+            Assert.Equal(on ? "SoundOn" : "SoundOff", Shown("SoundButton"));
+            mm.ToggleMusic();
+            mm.ToggleSFX();
+        }
         Assert.Empty(EngineHost.Exceptions);
     }
 
