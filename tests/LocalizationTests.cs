@@ -121,11 +121,7 @@ public class LocalizationTests : EngineTest, System.IDisposable
     public void Arabic_MenuDialogFromTheStartIsArabicRightToLeft()
     {
         EngineHost.SystemLanguage = SystemLanguage.Arabic;
-        Scenes.RegisterIntro();
-        Scenes.RegisterMainMenu();
-        EngineHost.LoadFirstScene(0);
-        Assert.True(EngineHost.RunUntil(() => MainMenuManager.instance != null && Object.FindObjectOfType<LoadMainMenu>() == null, 30f));
-        MenuScene.Press(MainMenuManager.instance, "Mode");
+        MenuScene.Press(ServicesTests.Launch(), "Mode");
         EngineHost.Run(1f);
 
         Assert.Equal("ةقيرط رتخا\n.بعللا", DialogManager.instance.staticCanvasText.text);

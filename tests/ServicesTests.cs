@@ -20,7 +20,7 @@ public class ServicesTests : EngineTest
 
     // One launch: the intro (it makes the game the free app), its cross promotion pointed at
     // promoUrl, until the main menu is up.
-    static MainMenuManager Launch(string promoUrl = NoPromo)
+    internal static MainMenuManager Launch(string promoUrl = NoPromo)
     {
         Scenes.RegisterIntro();
         Scenes.RegisterMainMenu();

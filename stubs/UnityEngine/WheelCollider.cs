@@ -80,15 +80,31 @@ namespace UnityEngine
         internal void Suspend()
         {
             Rigidbody body = attachedRigidbody;
-            WheelHit hit;
-            if (body == null || body.isKinematic || !GetGroundHit(out hit)) return;
+            RaycastHit ray;
+            float compression;
+            if (body == null || body.isKinematic || !CastToGround(out ray, out compression)) return;
             Vector3 up = transform.up, origin = transform.TransformPoint(center);
-            float compression = Mathf.Clamp(suspensionDistance + radius - Vector3.Distance(origin, hit.point), 0f, suspensionDistance);
             JointSpring s = suspensionSpring;
             float push = s.spring * (compression - s.targetPosition * suspensionDistance) - s.damper * Vector3.Dot(body.GetPointVelocity(origin), up);
             body.AddForceAtPosition(up * push, origin);
             float towardGround = Vector3.Dot(body.velocity, up);
             if (compression >= suspensionDistance && towardGround < 0f) body.velocity -= up * towardGround;
+        }
+
+        // The cast down the suspension, and how far the suspension is compressed at the ground it finds.
+        bool CastToGround(out RaycastHit ray, out float compression)
+        {
+            ray = new RaycastHit();
+            compression = 0f;
+            if (!enabled || !gameObject.activeInHierarchy) return false;
+            Rigidbody body = attachedRigidbody;
+            if (!Physics.Cast(transform.TransformPoint(center), -transform.up, 0f, suspensionDistance + radius, ~0,
+                c => c.isTrigger || (body != null && c.attachedRigidbody == body), out ray))
+            {
+                return false;
+            }
+            compression = Mathf.Clamp(suspensionDistance + radius - ray.distance, 0f, suspensionDistance);
+            return true;
         }
 
         Vector3 SteeredForward() { return transform.rotation * (Quaternion.AngleAxis(steerAngle, Vector3.up) * Vector3.forward); }
@@ -100,20 +116,14 @@ namespace UnityEngine
         public bool GetGroundHit(out WheelHit hit)
         {
             hit = new WheelHit();
-            if (!enabled || !gameObject.activeInHierarchy) return false;
-            Rigidbody body = attachedRigidbody;
-            Vector3 origin = transform.TransformPoint(center);
             RaycastHit ray;
-            if (!Physics.Cast(origin, -transform.up, 0f, suspensionDistance + radius, ~0,
-                c => c.isTrigger || (body != null && c.attachedRigidbody == body), out ray))
-            {
-                return false;
-            }
+            float compression;
+            if (!CastToGround(out ray, out compression)) return false;
 
+            Rigidbody body = attachedRigidbody;
             Vector3 normal = ray.normal;
             Vector3 forward = Vector3.ProjectOnPlane(SteeredForward(), normal).normalized;
             Vector3 sideways = Vector3.Cross(normal, forward);
-            float compression = Mathf.Clamp(suspensionDistance + radius - ray.distance, 0f, suspensionDistance);
             Vector3 slip = Vector3.zero;   // contact velocity relative to what it stands on
             if (body != null)
             {
