@@ -20,7 +20,7 @@ public class BranchingSplineDemo : MonoBehaviour {
     /// Picks a branch at random at every junction; possiblePaths must not be empty.
     /// </summary>
     BranchingSplinePath JunctionController(BranchingSplineParameter currentParameter, List<BranchingSplinePath> possiblePaths) {
-        int randPathIndex = (int)(Random.value * possiblePaths.Count);
+        int randPathIndex = Random.Range(0, possiblePaths.Count);
         return possiblePaths[randPathIndex];
     }
 

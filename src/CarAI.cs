@@ -83,7 +83,8 @@ public class CarAI : MonoBehaviour
 			{
 				navMeshAgent.CalculatePath(nextWaypointPosition, navMeshPath);
 				currentNavMeshCorner = 0;
-				nextPosition = navMeshPath.corners[currentNavMeshCorner];
+				if(navMeshPath.corners.Length > 0)
+					nextPosition = navMeshPath.corners[currentNavMeshCorner];
 			}
 			else
 			{

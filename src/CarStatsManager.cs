@@ -232,9 +232,9 @@ public class CarStatsManager : MonoBehaviour
 		//Checking if we overlap with a ramp
 		if ( col.CompareTag("Ramp") ) 
 		{
-			// Runs every physics step while overlapping, so the push compounds with the current
-			// velocity for as long as the car stays in the ramp trigger.
-			rb.AddForce (rb.velocity * rampBoost, ForceMode.VelocityChange);
+			// Runs every physics step while overlapping, so the push is an acceleration of
+			// rampBoost times the current velocity per second spent in the ramp trigger.
+			rb.AddForce (rb.velocity * rampBoost, ForceMode.Acceleration);
 		}
 	}
 

@@ -329,7 +329,7 @@ public class LevelCheck : MonoBehaviour
                 {
                     // Factor to set the camera position on the arena track to suit the arena player car
                     Vector3 camPosFactor = new Vector3(0f, -0.6f, 0f);
-                    introCameraHolder.transform.position = car.transform.position;
+                    introCameraHolder.transform.position = car.transform.position + camPosFactor;
                 }
                 GameObject finishPanel = GameObject.Find("mesh_finishpanel");
                 if(finishPanel != null)

@@ -122,9 +122,9 @@ public class VehicleClass : MonoBehaviour {
         {
             var isForward = Vector3.Dot(transform.forward, _rigidbody.velocity) > 0;
             // Warns only when velocity runs against the last checkpoint's forward, the car moves
-            // nose-first, and world-X speed exceeds a quarter of max velocity (2.5 with the
-            // default 10).
-            if (Vector3.Dot(trackDirection, _rigidbody.velocity) < -0.8f && isForward && Mathf.Abs(_rigidbody.velocity.x) > _CarMaxVelocity / 4)
+            // nose-first, and its speed exceeds a quarter of max velocity (2.5 with the default
+            // 10).
+            if (Vector3.Dot(trackDirection, _rigidbody.velocity) < -0.8f && isForward && _rigidbody.velocity.magnitude > _CarMaxVelocity / 4)
             {
                 // The activeInHierarchy checks avoid calling SetActive every frame.
                 if (!GUIManager.instance.wrongDirectionText.activeInHierarchy)
@@ -301,6 +301,9 @@ public class VehicleClass : MonoBehaviour {
                     // For a collider not in the list the target stays, but the pose and the
                     // direction still update.
                     currentCheckpoint = checkpoints[currentCheckpointNumber];
+                    // Kept for the next checkpoint: 0 once the last one is passed, so checkpoint 0
+                    // then ends the lap.
+                    previousCheckpointNumber = currentCheckpointNumber;
                     Singleton<GameplayManager>.Instance.SetLapNumber(aiNum, lapNumber, currentCheckpointNumber);
                     trackDirection = col.transform.forward;
                     checkpointPosition = col.transform.position;

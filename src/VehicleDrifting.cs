@@ -103,13 +103,18 @@ public class VehicleDrifting : MonoBehaviour
             else
             {
                 _driftingTime = 0;
+                IsDrifting = false;
             }
         }
         else
         {
             _driftingTime = 0;
+            IsDrifting = false;
         }
-        ResetDrifting();
+        if (!IsDrifting)
+        {
+            ResetDrifting();
+        }
         UpdateWheels();
     }
 
@@ -120,7 +125,7 @@ public class VehicleDrifting : MonoBehaviour
 
     private void ResetDrifting()
     {
-        _carModelTransform.localRotation = Quaternion.Euler(Vector3.Lerp(_carModelTransform.forward, new Vector3(0, 0, 0), Time.deltaTime * 5));
+        _carModelTransform.localRotation = Quaternion.Lerp(_carModelTransform.localRotation, Quaternion.identity, Time.deltaTime * 5);
     }
 
     private void UpdateWheels()

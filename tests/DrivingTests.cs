@@ -151,6 +151,23 @@ public class DrivingTests : EngineTest
         Assert.True(car.transform.position.z > 0.2f);
     }
 
+    // The handbrake at speed slips the rear wheels past 1 m/s (a drift) and stops the car.
+    [Fact]
+    public void Driving_HandbrakeAtSpeedDriftsAndStopsTheCar()
+    {
+        GameObject car = Player(true, typeof(VehicleStandardInput));
+        VehicleController vc = car.GetComponent<VehicleController>();
+        EngineHost.SetAxis("Vertical", 1f);
+        EngineHost.Run(2f);
+        EngineHost.SetAxis("Vertical", 0f);
+        EngineHost.SetKey(KeyCode.Space, true);
+        EngineHost.Step();
+        EngineHost.Step();
+        Assert.True(vc.vehicleDrifting);
+        EngineHost.Run(3f);
+        Assert.InRange(Speed(car), 0f, 0.5f);
+    }
+
     [Fact]
     public void Driving_KeyboardControlsCopyAxesIntoController()
     {
@@ -253,6 +270,7 @@ public class DrivingTests : EngineTest
         EngineHost.Run(1.6f);
         Assert.True(drift.IsDrifting);
         Assert.True(car.transform.Find("carBody/BackLeftSparks").GetComponent<ParticleSystem>().emitted > 50);
+        Assert.InRange(car.transform.Find("carBody").localEulerAngles.y, 20f, 60f);
 
         EngineHost.SetAcceleration(Vector3.zero);
         EngineHost.Step();
@@ -262,8 +280,9 @@ public class DrivingTests : EngineTest
         Assert.InRange(Speed(car) / before, 2.3f, 2.7f);
     }
 
+    // Staying in a ramp trigger pushes the car on by 1.5 times its speed per second, not per physics step.
     [Fact]
-    public void Driving_RampTriggerAddsOneAndAHalfTimesSpeedEachStep()
+    public void Driving_RampTriggerAcceleratesByOneAndAHalfTimesSpeedPerSecond()
     {
         GameObject car = Player(true, typeof(VehicleStandardInput));
         EngineHost.SetAxis("Vertical", 1f);
@@ -272,28 +291,40 @@ public class DrivingTests : EngineTest
         ramp.tag = "Ramp";
         BoxCollider box = ramp.AddComponent<BoxCollider>();
         box.isTrigger = true;
+        EngineHost.SetAxis("Vertical", 0f);
         float before = Speed(car);
-        car.SendMessage("OnTriggerStay", box);
-        EngineHost.Step();
-        Assert.InRange(Speed(car) / before, 2.45f, 2.55f);
+        for (int i = 0; i < 10; i++)
+        {
+            car.SendMessage("OnTriggerStay", box);
+            EngineHost.Step();
+        }
+        Assert.InRange(Speed(car) / before, 1.3f, 1.45f);
     }
 
+    // At 25 frames a second (two physics steps a frame) one press resets the player once, and no AI car.
     [Fact]
     public void Driving_ResetKeyPutsCarAtCheckpointTwoBack()
     {
+        EngineHost.FrameTime = 0.04f;
         GameObject car = Player(true, typeof(VehicleStandardInput));
+        GameObject ai = Kart.Build("AICar", new Vector3(10, 0, 0));
+        ai.SetActive(true);
         GameObject last = Singleton<GameplayManager>.Instance.checkpoints[2];
         last.transform.rotation = Quaternion.Euler(0, 90, 0);
         EngineHost.Step();
+        RigidbodyConstraints aiConstraints = ai.GetComponent<Rigidbody>().constraints;
         car.transform.position = new Vector3(20, 0.5f, 20);
         EngineHost.SetKey(KeyCode.O, true);
+        EngineHost.Step();
         EngineHost.Step();
         Assert.Equal(RigidbodyConstraints.FreezeAll, car.GetComponent<Rigidbody>().constraints);
         EngineHost.Run(0.4f);
         Assert.InRange(Vector3.Distance(new Vector3(0, 0.5f, 150), car.transform.position), 0f, 0.05f);
         Assert.Equal(90f, car.transform.eulerAngles.y, 2);
         Assert.True(car.GetComponent<VehicleController>().resetTime > 1f);
-        Assert.Contains("O reset", EngineHost.Log);
+        Assert.Single(EngineHost.Log, l => l.Contains("O reset"));
+        Assert.Equal(aiConstraints, ai.GetComponent<Rigidbody>().constraints);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     static GameObject AICar(GameplayManager gm, int slot)
@@ -516,6 +547,31 @@ public class DrivingTests : EngineTest
         Assert.Equal(RigidbodyConstraints.FreezeRotation, rb.constraints);
         car.SendMessage("OnCollisionExit", new Collision(ramp, Vector3.zero, Vector3.zero));
         Assert.Equal(RigidbodyConstraints.None, rb.constraints);
+    }
+
+    // An older AI car that goes round every checkpoint ends its lap at checkpoint 0 and records its time.
+    [Fact]
+    public void Race_OlderAICarCountsItsLapAtCheckpointZero()
+    {
+        GameplayManager gm = Kart.Race(false, 1);
+        gm.SetAmountOfLaps(3);
+        GameObject container = new GameObject("Checkpoint Container A");
+        for (int i = 0; i < 6; i++)
+        {
+            GameObject cp = Kart.Child(container, "C" + i, new Vector3(0, 0, 20 * i));
+            cp.tag = "Checkpoint";
+            cp.AddComponent<Checkpoint>();
+            cp.AddComponent<BoxCollider>();
+        }
+        VehicleClass ai = Legacy("AICar", 1).GetComponent<VehicleClass>();
+        EngineHost.Step();
+        for (int i = 0; i <= 6; i++)
+        {
+            EngineHost.Run(0.5f);
+            ai.SendMessage("OnTriggerEnter", container.transform.GetChild(i % 6).GetComponent<Collider>());
+        }
+        Assert.Equal(2, ai.lapNumber);
+        Assert.Equal(3.5f, gm.lapTimes[1, 0], 2);
     }
 
     [Fact]

@@ -151,6 +151,8 @@ namespace BRIDAVEX
         public Quaternion rotation;
 
         public float resetTime;
+        // The player's reset key, read each frame and taken by the next physics step.
+        private bool resetKeyDown;
 
         private Collider[] m_colliders = new Collider[0];
         private int[] m_colLayers = new int[0];
@@ -252,6 +254,8 @@ namespace BRIDAVEX
                 if (wheels[i].wheelCollider == null)
                 {
                     Debug.LogError("A WheelCollider is missing in the list of wheels for this vehicle: " + gameObject.name);
+                    enabled = false;
+                    return;
                 }
 
                 m_wheelData[i].collider  = wheels[i].wheelCollider;
@@ -299,6 +303,11 @@ namespace BRIDAVEX
             }
 
             timeBetweenCollisions += Time.deltaTime;
+
+            if (Input.GetKeyDown(KeyCode.O) && CompareTag("Player"))
+            {
+                resetKeyDown = true;
+            }
 
             // FixedUpdate's airborne branch updates per-wheel grounded but never the count. Only
             // this check brings the car back to the grounded path, so the count also starts at
@@ -388,8 +397,9 @@ namespace BRIDAVEX
             Ray ray = new Ray(origin, transform.forward);
             Debug.DrawRay(ray.origin, ray.direction * 0.5f);
 
-            if (Input.GetKeyDown(KeyCode.O))
+            if (resetKeyDown)
             {
+                resetKeyDown = false;
                 CarStatsManager checkpointManager = this.GetComponent<CarStatsManager>();
                 Debug.Log("O reset");
 
@@ -785,6 +795,8 @@ namespace BRIDAVEX
             }
            
             float brakeRatio = 0;
+            // mac caps the braking wheel's slip in m/s; brakeSlip is the share of the wheel's
+            // speed that it slips by.
             float mac = 0;
             float brakeSlip = 0;
 
@@ -795,19 +807,19 @@ namespace BRIDAVEX
                 brakeRatio = Mathf.Max(brakeInput, handbrakeInput);
 
                 if (handbrakeInput >= brakeInput)
-                    ComputeBrakeValues(wd, handbrakeMode, maxHandbrakeSlip, maxHandbrakeRatio, out brakeSlip, out mac);
+                    ComputeBrakeValues(wd, handbrakeMode, maxHandbrakeSlip, maxHandbrakeRatio, out mac, out brakeSlip);
                 else
-                    ComputeBrakeValues(wd, brakeMode, maxBrakeSlip, maxBrakeRatio, out brakeSlip, out mac);
+                    ComputeBrakeValues(wd, brakeMode, maxBrakeSlip, maxBrakeRatio, out mac, out brakeSlip);
             }
             else if (wd.wheel.brake)
             {
                 brakeRatio = brakeInput;
-                ComputeBrakeValues(wd, brakeMode, maxBrakeSlip, maxBrakeRatio, out brakeSlip, out mac);
+                ComputeBrakeValues(wd, brakeMode, maxBrakeSlip, maxBrakeRatio, out mac, out brakeSlip);
             }
             else if (wd.wheel.handbrake)
             {
                 brakeRatio = handbrakeInput;
-                ComputeBrakeValues(wd, handbrakeMode, maxHandbrakeSlip, maxHandbrakeRatio, out brakeSlip, out mac);
+                ComputeBrakeValues(wd, handbrakeMode, maxHandbrakeSlip, maxHandbrakeRatio, out mac, out brakeSlip);
             }
 
             float demandedForce = Mathf.Abs(finalDriveForce);
