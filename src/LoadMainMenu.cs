@@ -154,7 +154,7 @@ public class LoadMainMenu : MonoBehaviour
                 if (screenFader.GetAlpha() == 0f) {
 					// Scene 1 loads in the background while the loading screen shows. The intro
 					// scene stays open until it is unloaded.
-					SceneManager.LoadSceneAsync(1);	// index 1 = MainMenu
+					SceneManager.LoadSceneAsync(1, LoadSceneMode.Additive);	// index 1 = MainMenu
 					loadingPhase = LoadingPhase.LoadingScreen;
 				}
                 break;

@@ -423,14 +423,14 @@ public class MainMenuManager : MonoBehaviour {
 	//funciton used in editor to bring box towards camera
 	public void OnBringBoxForward(int boxNumber)
 	{
-		// The car choice is stored as soon as a box is clicked. The move animation only starts if
-		// no box is already moving and the box is not the one already in front.
+		// The car choice is stored when its box starts to move, which only happens if no box is
+		// already moving and the box is not the one already in front.
 		if(backImage.isActiveAndEnabled && currentSection == sections.carSelection && !zoomedInBox)
 		{
-			Singleton<GameplayManager>.Instance.SetCar(boxNumber, GameplayManager.EPlayerType.Player, 0);
-			Singleton<GameplayManager>.Instance.SetCarModifiers(0, CarBoxes[boxNumber].GetComponent<CarModifiers>());
 			if(bringCarBoxForwardRunning == false && pushDeselectedBoxBackRunning == false && boxNumber != deselectedBox)
 			{
+				Singleton<GameplayManager>.Instance.SetCar(boxNumber, GameplayManager.EPlayerType.Player, 0);
+				Singleton<GameplayManager>.Instance.SetCarModifiers(0, CarBoxes[boxNumber].GetComponent<CarModifiers>());
 				// The flag is set here rather than inside the coroutine so that a second click in
 				// the same frame is already refused.
 				bringCarBoxForwardRunning = true;
@@ -447,8 +447,8 @@ public class MainMenuManager : MonoBehaviour {
 	{
 		if(boxNumber >= 0)
 		{
-			// Walks the first child of the box. Bars are matched by name fragment, and only top
-			// speed and acceleration are toggled here, not turn radius.
+			// Walks the first child of the box. Bars are matched by name fragment: top speed,
+			// acceleration and turn radius are toggled here.
 			foreach(Transform childBar in CarBoxes[boxNumber].transform.GetChild(0))
 			{
 				if(childBar.name.Contains("topSpeed"))
@@ -458,6 +458,9 @@ public class MainMenuManager : MonoBehaviour {
 				else if(childBar.name.Contains("acceleration")){
 					childBar.GetComponent<MeshRenderer>().enabled = visible;
 
+				}
+				else if(childBar.name.Contains("turnRadius")){
+					childBar.GetComponent<MeshRenderer>().enabled = visible;
 				}
 			}
 
@@ -1197,9 +1200,8 @@ public class MainMenuManager : MonoBehaviour {
 			int rand = Random.Range(0, 10);
 			bool usedBefore = false;
 
-			// The scan includes index j, which still holds 0 from the array's creation. So car 0
-			// counts as taken for any AI slot, even when the player did not choose it.
-			for(int h = 0; h <= j; h ++)
+			// The scan covers only the slots already filled, the player's and the earlier AIs'.
+			for(int h = 0; h < j; h ++)
 			{
 				if(rand == alreadyUsedCars[h])
 				{
@@ -1230,15 +1232,12 @@ public class MainMenuManager : MonoBehaviour {
 		// Works the same way as RandomizeAICar, but over character indices.
 		for(int j = 1; j < Singleton<GameplayManager>.Instance.AmountOfPlayers; j++)
 		{
-			// Draws from 0 to 6 only, so the character at index 7 is never given to an AI.
-			// Together with slot 0 and the zero-filled slot counting as used, at most seven
-			// distinct indices are open to the AIs.
-			int rand = Random.Range(0, 7);
+			// Draws from the eight menu characters, 0 to 7.
+			int rand = Random.Range(0, 8);
 			bool usedBefore = false;
 
-			// As with cars, index 0 counts as taken through the unfilled slot j, so the AIs also
-			// leave out character 0.
-			for(int h = 0; h <= j; h ++)
+			// As with cars, only the slots already filled count as taken.
+			for(int h = 0; h < j; h ++)
 			{
 				if(rand == alreadyUsedCharacters[h])
 				{

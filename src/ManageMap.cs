@@ -135,11 +135,11 @@ public class ManageMap : MonoBehaviour
     void SetPreviousMap()
     {
         // Arena counterpart of that skip: from index 7 it steps back two, to 5, turning lights[5]
-        // on and lights[6] off.
+        // on and the lit lights[7] off.
         if (Singleton<GameplayManager>.Instance.CurrentGameMode == GameplayManager.EGameMode.Arena && currentMapIndex == 7)
         {
             lights[(currentMapIndex - 2)].GetComponent<Renderer>().material.SetColor("_EmissionColor", onColor);
-            lights[(currentMapIndex - 1)].GetComponent<Renderer>().material.SetColor("_EmissionColor", offColor);
+            lights[currentMapIndex].GetComponent<Renderer>().material.SetColor("_EmissionColor", offColor);
             GetComponent<Renderer>().material.SetTexture("_EmissionMap", maps[currentMapIndex - 2]);
 
             Singleton<GameplayManager>.Instance.SetTrack(currentMapIndex - 2);

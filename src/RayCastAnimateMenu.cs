@@ -48,8 +48,8 @@ public class RayCastAnimateMenu : MonoBehaviour
                     {
                         // The integer Random.Range excludes its max, so the Z tilt is 20 to 29
                         // degrees.
-                        rayHit.transform.rotation = Quaternion.Euler(transform.rotation.x,
-                                                                     transform.rotation.y,
+                        rayHit.transform.rotation = Quaternion.Euler(transform.eulerAngles.x,
+                                                                     transform.eulerAngles.y,
                                                                      Random.Range(20, 30));
                         rgBdy.useGravity = true;
                     }

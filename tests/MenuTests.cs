@@ -320,6 +320,19 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
+    public void Menu_BoxClickedWhileAnotherMovesLeavesTheRaceCarOnTheMovingBox()
+    {
+        MainMenuManager mm = MenuScene.AtCars(-1);
+        mm.OnBringBoxForward(0);
+        mm.OnBringBoxForward(3);
+        EngineHost.Run(1.5f);
+        MenuScene.Press(mm, "Next");
+        Assert.Equal(MainMenuManager.sections.trackSelection, mm.currentSection);
+        Assert.Equal(GM.ECarTypes.FourGRC, Game.CurrentCarType);
+        Assert.Equal(1f, Game.carModifiers[0].maxAccelerationMod);
+    }
+
+    [Fact]
     public void Menu_ZoomInOnlyOnBoxInFrontAndOutAgain()
     {
         MainMenuManager mm = MenuScene.AtCars(3);

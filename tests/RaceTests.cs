@@ -37,8 +37,8 @@ public class RaceTests : EngineTest
 
         int[] cars = gm.Cars.Skip(1).Select(c => (int)c).ToArray();
         int[] characters = gm.Characters.Skip(1).Select(c => (int)c).ToArray();
-        Assert.Equal(3, cars.Distinct().Count(c => c >= 1 && c <= 9 && c != 2));
-        Assert.Equal(3, characters.Distinct().Count(c => c >= 1 && c <= 6 && c != 3));
+        Assert.Equal(3, cars.Distinct().Count(c => c >= 0 && c <= 9 && c != 2));
+        Assert.Equal(3, characters.Distinct().Count(c => c >= 0 && c <= 7 && c != 3));
         for (int i = 1; i < 4; i++)
             Assert.Equal(MainMenuManager.instance.CarBoxes[cars[i - 1]].GetComponent<CarModifiers>().maxSpeedMod, gm.carModifiers[i].maxSpeedMod);
         Assert.Equal(2, Singleton<GlobalManager>.Instance.sceneToBeLoaded);

@@ -46,6 +46,23 @@ public class StartupTests : EngineTest
     }
 
     [Fact]
+    public void Startup_IntroSceneStaysOpenUntilTheFaderCoversTheSwap()
+    {
+        ScreenFader fader = StartIntro();
+        float alphaAtSwap = -1f;
+        bool up = EngineHost.RunUntil(() =>
+        {
+            if (alphaAtSwap < 0f && GameObject.Find("PreloadSettings") == null) alphaAtSwap = fader.GetAlpha();
+            return MainMenuManager.instance != null && Object.FindObjectOfType<LoadMainMenu>() == null;
+        }, 30f);
+
+        Assert.True(up);
+        Assert.Equal(1f, alphaAtSwap);
+        Assert.Equal(1, SceneManager.sceneCount);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact]
     public void Startup_FirstScreenFadesInFromBlackAtFadeSpeed()
     {
         ScreenFader fader = StartIntro();

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: scenes. No scene files: the host registers a builder per build index
 // (EngineHost.RegisterScene). Loading a scene destroys the objects of the open scenes except
-// DontDestroyOnLoad ones, runs the builder, then sends OnLevelWasLoaded(index) to every live script.
+// DontDestroyOnLoad ones (an additive load keeps them and the active scene), runs the builder, then
+// sends OnLevelWasLoaded(index) to every live script.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -14,6 +15,7 @@ namespace UnityEngine
         internal int startFrame;
         internal float progressValue;
         internal bool done;
+        internal bool additive;
 
         internal AsyncOperation() { allowSceneActivation = true; }
 
@@ -50,19 +52,24 @@ namespace UnityEngine
             return new SceneData { buildIndex = buildIndex, name = registered[buildIndex].Key };
         }
 
-        // Single mode: every open scene goes, then the new one is built and made active.
-        internal static void LoadNow(SceneData scene, bool notify)
+        // Single mode: every open scene goes, then the new one is built and made active. Additive: the
+        // open scenes and the active one stay; the builder's objects go into the new scene.
+        internal static void LoadNow(SceneData scene, bool notify, bool additive = false)
         {
             EngineHost.busy++;
             try
             {
-                foreach (GameObject go in EngineHost.objects.ToArray())
-                    if (!go.destroyed && go.tr.parentTr == null && go.scene != dontDestroy) Life.DestroyTree(go);
-                loaded.Clear();
+                if (!additive)
+                {
+                    foreach (GameObject go in EngineHost.objects.ToArray())
+                        if (!go.destroyed && go.tr.parentTr == null && go.scene != dontDestroy) Life.DestroyTree(go);
+                    loaded.Clear();
+                    active = scene;
+                }
                 scene.isLoaded = true;
-                loaded.Add(scene);
-                active = scene;
-                EngineHost.RunBuilder(registered[scene.buildIndex].Value);
+                if (!loaded.Contains(scene)) loaded.Add(scene);
+                SceneData was = active;
+                EngineHost.RunBuilder(() => { active = scene; try { registered[scene.buildIndex].Value(); } finally { active = was; } });
                 if (notify) Life.SendToAll("OnLevelWasLoaded", scene.buildIndex);
             }
             finally
@@ -83,7 +90,7 @@ namespace UnityEngine
                 if (op.startFrame < Time.frames) op.progressValue = 0.9f;
         }
 
-        // End of frame: loaded scenes whose activation is allowed replace the open ones.
+        // End of frame: loaded scenes whose activation is allowed replace the open ones (or join them).
         internal static void Activate()
         {
             foreach (AsyncOperation op in loading.ToArray())
@@ -92,7 +99,7 @@ namespace UnityEngine
                 loading.Remove(op);
                 op.progressValue = 1f;
                 op.done = true;
-                LoadNow(op.scene, true);
+                LoadNow(op.scene, true, op.additive);
             }
         }
 
@@ -109,6 +116,8 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
     public struct Scene
     {
         internal SceneData data;
@@ -134,10 +143,10 @@ namespace UnityEngine.SceneManagement
 
         // The scene is open (not yet loaded) from now on; it loads over the next frame and is
         // activated at the end of the first frame where allowSceneActivation is true.
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
         {
             if (!Scenes.Known(sceneBuildIndex)) return null;
-            AsyncOperation op = new AsyncOperation { scene = Scenes.NewScene(sceneBuildIndex), startFrame = Time.frames };
+            AsyncOperation op = new AsyncOperation { scene = Scenes.NewScene(sceneBuildIndex), startFrame = Time.frames, additive = mode == LoadSceneMode.Additive };
             Scenes.loaded.Add(op.scene);
             Scenes.loading.Add(op);
             return op;
