@@ -102,6 +102,7 @@ public class DialogManager : MonoBehaviour {
 					} else {
 						dynamicCanvasText.text += character;
 					}
+					yield return new WaitForSeconds (character == ' ' ? 0f : textSpeed);
 				}
 			}
 

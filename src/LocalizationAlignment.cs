@@ -23,9 +23,6 @@ public class LocalizationAlignment : MonoBehaviour
 
 		if (language == LocalizationManager.DeviceLanguage.Arabic)
 		{
-			// Hidden until Update rewraps a changed text, so raw left-to-right text is never
-			// shown.
-			text.enabled = false;
 			text.text = Singleton<LocalizationManager>.Instance.ConvertWordWrap(text.text, wrapSize);
 			previousText = text.text;
 			text.alignment = TextAnchor.UpperRight;

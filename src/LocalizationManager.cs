@@ -5,8 +5,8 @@ using UnityEngine;
 using RTLService;
 
 /// <summary>
-/// Picks the language in Start, so GetLanguage and GetText return defaults or errors when called
-/// earlier.
+/// Picks the language and fills the dictionary in Awake, so GetLanguage and GetText answer as soon
+/// as the manager is awake, before any script's Start.
 /// </summary>
 public class LocalizationManager : Singleton<LocalizationManager> 
 {
@@ -27,10 +27,6 @@ public class LocalizationManager : Singleton<LocalizationManager>
 	protected LocalizationManager() { }
 
 	private void Awake()
-	{
-	}
-
-	private void Start()
 	{
 		doc = new XmlDocument();
 		SystemLanguage sl = Application.systemLanguage;

@@ -22,8 +22,7 @@ public class LocalizationText : MonoBehaviour
         }
         else
         {
-		    // Runs in Start so the manager's dictionary, filled in its own Start, may not be ready
-		    // yet depending on order.
+		    // Runs in Start, after the manager's Awake has filled its dictionary.
 		    text.text = Singleton<LocalizationManager>.Instance.GetText(TextType);
         }
     }

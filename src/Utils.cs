@@ -17,12 +17,15 @@ public static class Utils
 
 	public static void CopyToStream(Stream src, Stream dst, byte[] buffer, int numBytes)
 	{
-		// Copies exactly numBytes using the given buffer; a source that ends early keeps returning
-		// 0 and never exits.
+		// Copies exactly numBytes using the given buffer; a source that ends early throws.
 		while (numBytes > 0)
 		{
 			int amount = Math.Min(buffer.Length, numBytes);
 			int read = src.Read(buffer, 0, amount);
+			if (read == 0)
+			{
+				throw new EndOfStreamException();
+			}
 			dst.Write(buffer, 0, read);
 			numBytes -= read;
 		}

@@ -20,7 +20,7 @@ public class LocalizationTests : EngineTest, System.IDisposable
         File.Delete(germanFile);
     }
 
-    // The manager is made first, so its Start fills the dictionary before the labels' Start reads it.
+    // The manager is made first, so it is awake before the labels' scripts.
     static void Manager()
     {
         new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
@@ -70,6 +70,24 @@ public class LocalizationTests : EngineTest, System.IDisposable
         Assert.Equal(new[] { "TOP SPEED", "ACCELERATION", "Rate now" }, System.Array.ConvertAll(labels, l => l.text));
     }
 
+    // The label is made before the manager: its alignment's Awake makes the manager, and its Start runs first.
+    [Fact]
+    public void Label_MadeBeforeTheManager_IsLocalizedAndAlignedRightToLeft()
+    {
+        EngineHost.SystemLanguage = SystemLanguage.Arabic;
+        Text label = null;
+        EngineHost.RegisterScene(0, "Menu", () =>
+        {
+            label = Label(Dialog.CarDialog);
+            label.gameObject.AddComponent<LocalizationAlignment>();
+        });
+        EngineHost.LoadFirstScene(0);
+        EngineHost.Step();
+
+        Assert.Equal(".ةرايس رتخا", label.text);
+        Assert.Equal(TextAnchor.UpperRight, label.alignment);
+    }
+
     [Fact]
     public void Label_KeyMissingFromDialogFile_ShowsErrorText()
     {
@@ -89,7 +107,7 @@ public class LocalizationTests : EngineTest, System.IDisposable
     }
 
     [Fact]
-    public void Alignment_Arabic_HidesThenShowsTextRewrappedRightToLeft()
+    public void Alignment_Arabic_ShowsTextRewrappedRightToLeft_AndRewrapsEachChange()
     {
         Text lap = null, label = null;
         EngineHost.RegisterScene(1, "Race", () =>
@@ -103,7 +121,7 @@ public class LocalizationTests : EngineTest, System.IDisposable
         LoadLabels(SystemLanguage.Arabic, Dialog.CarDialog);
         SceneManager.LoadScene(1);
 
-        Assert.False(lap.enabled);
+        Assert.True(lap.enabled);
         Assert.Equal("\u0662 paL", lap.text);
         Assert.Equal(TextAnchor.UpperRight, lap.alignment);
         Assert.Equal(HorizontalWrapMode.Overflow, lap.horizontalOverflow);

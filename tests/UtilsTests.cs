@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +33,16 @@ public class UtilsTests : EngineTest
 
         Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 7 }, target.ToArray());
         Assert.Equal(7, source.Position);
+    }
+
+    [Fact]
+    public void CopyToStream_SourceEndingEarly_Throws()
+    {
+        MemoryStream target = new MemoryStream();
+        Task copy = Task.Run(() => Utils.CopyToStream(new MemoryStream(new byte[] { 1, 2, 3 }), target, new byte[2], 7));
+
+        Assert.IsType<EndOfStreamException>(Assert.Throws<AggregateException>(() => copy.Wait(5000)).InnerException);
+        Assert.Equal(new byte[] { 1, 2, 3 }, target.ToArray());
     }
 
     [Fact]
