@@ -55,7 +55,7 @@ public class MenuTests : EngineTest
     static GM Game { get { return Singleton<GM>.Instance; } }
     static DialogManager Dialogs { get { return DialogManager.instance; } }
 
-    // ---- 4. navigation ----
+    // ---- navigation ----
 
     [Fact]
     public void Menu_ModeButtonFliesCameraThereAndTypesItsDialog()
@@ -142,7 +142,7 @@ public class MenuTests : EngineTest
         Assert.Equal(Vector3.zero, sway.transform.localPosition);
     }
 
-    // ---- 5. game mode ----
+    // ---- game mode ----
 
     [Fact]
     public void Menu_NormalRaceThenNextGoesToCarChoiceWithThreeAIs()
@@ -283,7 +283,7 @@ public class MenuTests : EngineTest
         Assert.Equal(GM.EGameMode.Tournament, Game.CurrentGameMode);
     }
 
-    // ---- 6. car choice ----
+    // ---- car choice ----
 
     [Fact]
     public void Menu_BoxBroughtForwardPicksCarAndFillsStatBars()
@@ -380,7 +380,7 @@ public class MenuTests : EngineTest
         Assert.Contains(EngineHost.Log, l => l.Contains("SetCar Error"));
     }
 
-    // ---- 7. track choice ----
+    // ---- track choice ----
 
     static void Swipe(EasyTouch.SwipeDirection direction)
     {
@@ -458,7 +458,7 @@ public class MenuTests : EngineTest
         Assert.Equal(0, map.currentMapIndex);
     }
 
-    // ---- 8. character choice ----
+    // ---- character choice ----
 
     static float Alpha(GameObject character) { return character.transform.Find("Model").GetComponent<Renderer>().material.color.a; }
 

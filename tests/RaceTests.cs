@@ -19,7 +19,7 @@ public class RaceTests : EngineTest
 
     static int Scene() { return SceneManager.GetActiveScene().buildIndex; }
 
-    // Job 9: the menu's start button draws the AIs, shows the loading scene and loads the track in the background.
+    // The menu's start button draws the AIs, shows the loading scene and loads the track in the background.
     [Fact]
     public void StartingARace_DrawsAIsShowsLoadingScreenAndLoadsTrack()
     {
@@ -65,7 +65,7 @@ public class RaceTests : EngineTest
         Assert.NotNull(Object.FindObjectOfType<LevelCheck>());
     }
 
-    // Job 10: LevelCheck spawns the player and the AIs from the car prefabs, applies the modifiers, makes the camera.
+    // LevelCheck spawns the player and the AIs from the car prefabs, applies the modifiers, makes the camera.
     [Fact]
     public void RaceSetup_SpawnsPlayerAndAIsWithModifiersAndCamera()
     {
@@ -159,7 +159,7 @@ public class RaceTests : EngineTest
         Assert.Contains(EngineHost.Log, l => l.Contains("SetCar Error"));
     }
 
-    // Job 11: countdown, three laps through the checkpoints, finish, first-place panel, fanfare and analytics.
+    // Countdown, three laps through the checkpoints, finish, first-place panel, fanfare and analytics.
     [Fact]
     public void RaceProgress_CountdownLapsAndFinish_ShowFirstPlaceResult()
     {
@@ -324,7 +324,7 @@ public class RaceTests : EngineTest
         Assert.True(gui.mainMenuButton.activeSelf);
     }
 
-    // Job 15: the time-trial clock runs from GO to the finish and is the overall time on the panel.
+    // The time-trial clock runs from GO to the finish and is the overall time on the panel.
     [Fact]
     public void TimeTrial_ClockRunsFromGoToFinish()
     {

@@ -13,7 +13,7 @@ public class ShopTests : EngineTest
         return MenuScene.Open();
     }
 
-    // ---- 2. progress and shop ----
+    // ---- progress and shop ----
 
     [Fact]
     public void Shop_CarBoughtOnBuyScreenCostsCoinsAndStaysOwnedAfterRestart()
@@ -125,7 +125,7 @@ public class ShopTests : EngineTest
         Assert.False(Global.GetIsTrackAvailable(1));
     }
 
-    // ---- 3. coin packs ----
+    // ---- coin packs ----
 
     [Fact]
     public void Shop_CoinPackUnpaidChangesNothingPaidAddsPack()

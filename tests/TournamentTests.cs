@@ -14,7 +14,7 @@ public class TournamentTests : EngineTest
         EngineHost.Run(3.1f);
     }
 
-    // Job 16: continuing a tournament races its saved level; a win ends the cooldown and starts the next track.
+    // Continuing a tournament races its saved level; a win ends the cooldown and starts the next track.
     [Fact]
     public void Tournament_ContinueAndWin_SavesNextLevelAndStartsNextTrack()
     {
