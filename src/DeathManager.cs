@@ -30,7 +30,7 @@ public class DeathManager : MonoBehaviour {
 
 			}
 
-			rb = (col.transform.parent.gameObject.GetComponent<Rigidbody>() as Rigidbody);
+			rb = col.transform.parent.gameObject.GetComponent<Rigidbody>();
 			rb.constraints = RigidbodyConstraints.FreezeAll;
 			col.transform.parent.position = col.transform.parent.gameObject.GetComponent<CarStatsManager>().checkpointPosition + CheckpointManager.instance.respawnPosition[i];
 			col.transform.parent.rotation = col.transform.parent.gameObject.GetComponent<CarStatsManager>().checkpointRotation;

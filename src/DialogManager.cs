@@ -69,7 +69,7 @@ public class DialogManager : MonoBehaviour {
 	{
 		float textSpeed = 0.02f;
 		string dialogToShow = ((string)parameters [0]).ToLower();
-		CanvasType type = (CanvasType)(int)parameters [1];
+		CanvasType type = (CanvasType)parameters [1];
 		string extraText = string.Empty;
         
 		if (parameters.Length > 2) {

@@ -4,36 +4,36 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public class GlobalManager : Singleton<GlobalManager> {
 
-    public static ObscuredByte FiveLapGumball = (ObscuredByte)0;
-    public static ObscuredByte FiveLapDarwin = (ObscuredByte)0;
-    public static ObscuredByte FiveLapAnais = (ObscuredByte)0;
-    public static ObscuredByte FiveLapNicole = (ObscuredByte)0;
-    public static ObscuredByte FiveLapRichard = (ObscuredByte)0;
-    public static ObscuredByte FiveLapPenny = (ObscuredByte)0;
-    public static ObscuredByte FiveLapTobias = (ObscuredByte)0;
-    public static ObscuredByte FiveLapBananaJoe = (ObscuredByte)0;
-    public static ObscuredByte FiveLapRocky = (ObscuredByte)0;
+    public static ObscuredByte FiveLapGumball = 0;
+    public static ObscuredByte FiveLapDarwin = 0;
+    public static ObscuredByte FiveLapAnais = 0;
+    public static ObscuredByte FiveLapNicole = 0;
+    public static ObscuredByte FiveLapRichard = 0;
+    public static ObscuredByte FiveLapPenny = 0;
+    public static ObscuredByte FiveLapTobias = 0;
+    public static ObscuredByte FiveLapBananaJoe = 0;
+    public static ObscuredByte FiveLapRocky = 0;
 
-    public static ObscuredByte ThreeLapFourGRC = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapBuggy = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapBuggyXXX = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapGumballCar5 = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapGumballCar6 = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapJeep = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapMonster = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapRaceCar = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapSpeedBuggy = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapYellowTruck = (ObscuredByte)0;
-    public static ObscuredByte ThreeLapMonsterTruck = (ObscuredByte)0;
+    public static ObscuredByte ThreeLapFourGRC = 0;
+    public static ObscuredByte ThreeLapBuggy = 0;
+    public static ObscuredByte ThreeLapBuggyXXX = 0;
+    public static ObscuredByte ThreeLapGumballCar5 = 0;
+    public static ObscuredByte ThreeLapGumballCar6 = 0;
+    public static ObscuredByte ThreeLapJeep = 0;
+    public static ObscuredByte ThreeLapMonster = 0;
+    public static ObscuredByte ThreeLapRaceCar = 0;
+    public static ObscuredByte ThreeLapSpeedBuggy = 0;
+    public static ObscuredByte ThreeLapYellowTruck = 0;
+    public static ObscuredByte ThreeLapMonsterTruck = 0;
 
-    public static ObscuredBool TimeTrialBackyard = (ObscuredBool)false;
-    public static ObscuredBool TimeTrialGumballsRoom = (ObscuredBool)false;
-    public static ObscuredBool TimeTrialCaffeteria = (ObscuredBool)false;
-    public static ObscuredBool TimeTrialSchoolHall = (ObscuredBool)false;
-    public static ObscuredBool TimeTrialPlayground = (ObscuredBool)false;
-    public static ObscuredBool TimeTrialHauntedHouse = (ObscuredBool)false;
-    public static ObscuredBool TimeTrialSpaceroad = (ObscuredBool)false;
-    public static ObscuredBool TimeTrialMoonRoad = (ObscuredBool)false;
+    public static ObscuredBool TimeTrialBackyard = false;
+    public static ObscuredBool TimeTrialGumballsRoom = false;
+    public static ObscuredBool TimeTrialCaffeteria = false;
+    public static ObscuredBool TimeTrialSchoolHall = false;
+    public static ObscuredBool TimeTrialPlayground = false;
+    public static ObscuredBool TimeTrialHauntedHouse = false;
+    public static ObscuredBool TimeTrialSpaceroad = false;
+    public static ObscuredBool TimeTrialMoonRoad = false;
 
     /// <summary>
     /// These are coin prices. A value of 0 marks the item that is free and always unlocked.
@@ -72,7 +72,7 @@ public class GlobalManager : Singleton<GlobalManager> {
     public static float MusicVolume = 0.5f;
 
     public static ObscuredInt Coins = (ObscuredInt)0;
-    public static ObscuredInt Turbo = (ObscuredInt)0;
+    public static ObscuredInt Turbo = 0;
 
     /// <summary>
     /// The array lengths must cover the highest index constant below: cars up to 10, tracks up to
@@ -433,12 +433,12 @@ public class GlobalManager : Singleton<GlobalManager> {
     /// Only indices 1 to 6 are persisted. Indices 0 and 7 never get keys.
     /// </summary>
     public void SaveTracks() {
-        ObscuredPrefs.SetBool("GumballsRoom_Unlocked", (bool)TracksUnlocked[GumballsRoom]);
-        ObscuredPrefs.SetBool("Caffeteria_Unlocked", (bool)TracksUnlocked[Caffeteria]);
-        ObscuredPrefs.SetBool("SchoolHall_Unlocked", (bool)TracksUnlocked[SchoolHall]);
-        ObscuredPrefs.SetBool("Playground_Unlocked", (bool)TracksUnlocked[Playground]);
-        ObscuredPrefs.SetBool("HauntedHouse_Unlocked", (bool)TracksUnlocked[HauntedHouse]);
-        ObscuredPrefs.SetBool("Spaceroad_Unlocked", (bool)TracksUnlocked[Spaceroad]);
+        ObscuredPrefs.SetBool("GumballsRoom_Unlocked", TracksUnlocked[GumballsRoom]);
+        ObscuredPrefs.SetBool("Caffeteria_Unlocked", TracksUnlocked[Caffeteria]);
+        ObscuredPrefs.SetBool("SchoolHall_Unlocked", TracksUnlocked[SchoolHall]);
+        ObscuredPrefs.SetBool("Playground_Unlocked", TracksUnlocked[Playground]);
+        ObscuredPrefs.SetBool("HauntedHouse_Unlocked", TracksUnlocked[HauntedHouse]);
+        ObscuredPrefs.SetBool("Spaceroad_Unlocked", TracksUnlocked[Spaceroad]);
 
         Save();
     }
@@ -574,7 +574,7 @@ public class GlobalManager : Singleton<GlobalManager> {
     
     void LoadTurbo() {
         // A missing key yields 0 turbo.
-        Turbo = (ObscuredInt)ObscuredPrefs.GetInt("AmountOfTurbo", 0);
+        Turbo = ObscuredPrefs.GetInt("AmountOfTurbo", 0);
         Debug.Log("Turbo: " + Turbo);
     }
 
@@ -587,7 +587,7 @@ public class GlobalManager : Singleton<GlobalManager> {
     public void AddTurbo(ObscuredInt amount) {
         // There is no clamp: negative amounts are accepted, and the sum wraps on int overflow
         // because C# arithmetic is unchecked by default.
-        Turbo = (ObscuredInt)(((int)Turbo) + (int)amount);
+        Turbo = (int)Turbo + (int)amount;
 
         SaveTurbo();
     }
