@@ -41,8 +41,7 @@ public class AdsManager : Singleton<AdsManager> {
     #region Public_Methods
     public bool HasRewardedAd()
     {
-        string zone = string.Empty;
-        zone = "rewardCoins";
+        string zone = "rewardCoins";
         // An ad counts as available only when Fyber has a video and the Unity Ads zone is ready.
         return FyberScript.Instance.HasVideo() && Advertisement.IsReady(zone);
     }

@@ -203,10 +203,6 @@ public class CarAI : MonoBehaviour
 			return;
 		}
 		
-		/// - - - Miles per hour
-		float speed = _rigidbody.velocity.magnitude * 2.374f;
-		
-		
 		if(Singleton<GameplayManager>.Instance.CurrentGameMode == GameplayManager.EGameMode.Arena)
 		{
 			demolitionTimer -= Time.deltaTime;

@@ -59,7 +59,6 @@ public class CarDemolition : MonoBehaviour {
         if (col.gameObject.layer == 9) //Check if collision is between cars
         {
             // Every object on layer 9 must carry CarDemolition, or the speed lookup below fails.
-            float sqrImpulse = col.impulse.sqrMagnitude;
             float otherSpeed = col.gameObject.GetComponent<CarDemolition>().PreviousSpeed;
             // Only the slower car of the pair acts, so each crash is handled once. At equal speeds
             // neither car acts.
@@ -67,7 +66,6 @@ public class CarDemolition : MonoBehaviour {
             {   
                 Vector3 dirToOtherCar = transform.position - col.transform.position;
 
-                sqrImpulse = 30;
                 // The vector points from the other car to this one. An angle under 45 degrees
                 // means this car sat within a 90-degree cone ahead of the other car.
                 float angle = Vector3.Angle(dirToOtherCar, col.transform.forward);

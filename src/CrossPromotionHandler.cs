@@ -114,7 +114,7 @@ public class CrossPromotionHandler : MonoBehaviour {
 	public void PromoPressed()
 	{
 		if (imageGet && promo != null) {
-			FlurryHandler.Instance.service.LogEvent(string.Format("QUARORIO Promotional Icon Clicked", new object[0]));
+			FlurryHandler.Instance.service.LogEvent("QUARORIO Promotional Icon Clicked");
 			if(promo.Url.Length > 5)
 				Application.OpenURL (promo.Url);
 		}

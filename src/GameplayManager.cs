@@ -327,7 +327,6 @@ public class GameplayManager : Singleton<GameplayManager> {
         checkpoints = new List<GameObject>();
 
         Transform child;
-        string _levelString = CurrentTrack.ToString();
 
         child = GameObject.Find("Checkpoint Container A").transform;
 
@@ -572,15 +571,11 @@ public class GameplayManager : Singleton<GameplayManager> {
     {
         if (LapNumber[0] < LapNumber[carNum])
         {
-            int tmp = checkpoints.Count - CheckpointNumber[0] + CheckpointNumber[carNum];
-
-            return tmp;
+            return checkpoints.Count - CheckpointNumber[0] + CheckpointNumber[carNum];
         }
         else if (LapNumber[0] > LapNumber[carNum])
         {
-            int tmp = checkpoints.Count - CheckpointNumber[carNum] + CheckpointNumber[0];
-
-            return tmp;
+            return checkpoints.Count - CheckpointNumber[carNum] + CheckpointNumber[0];
         }
         else
         {

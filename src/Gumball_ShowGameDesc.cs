@@ -21,14 +21,12 @@ public class Gumball_ShowGameDesc : MonoBehaviour
         // Child 0 holds the popup. It is shown only when a description key is found, and hidden
         // again four seconds later.
         Transform elements = transform.GetChild(0);
-        bool invert = Singleton<LocalizationManager>.Instance.GetLanguage() == LocalizationManager.DeviceLanguage.Arabic;
 
         string desc = string.Empty;
-        Dictionary<string, string> dialogs = new Dictionary<string, string>();
-        dialogs = Singleton<LocalizationManager>.Instance.dialogs;
+        Dictionary<string, string> dialogs = Singleton<LocalizationManager>.Instance.dialogs;
         // With no localized dialogs loaded, the coroutine ends and the panel is left as it was.
         if (dialogs.Count == 0)
-            yield break; ;
+            yield break;
 
         switch (Singleton<GameplayManager>.Instance.CurrentGameMode)
         {
@@ -63,8 +61,7 @@ public class Gumball_ShowGameDesc : MonoBehaviour
         // Keys are looked up in lower case, e.g. "TimeTrialDialog" becomes "timetrialdialog". A
         // key missing from dialogs throws KeyNotFoundException.
         string dialogToShow = desc.ToLower();
-        string content = dialogs[dialogToShow];
-        _text.text = content;
+        _text.text = dialogs[dialogToShow];
 
         // WaitForSeconds uses scaled game time, so a timeScale of 0 keeps the popup up.
         yield return new WaitForSeconds(4f);

@@ -208,7 +208,6 @@ public class LevelCheck : MonoBehaviour
                     for (int i = 0; i < AICar.Length - 1; i++)
                     {
                         GameObject carAI;
-                        Vector3 position = listPositions[i + 1].position;
 
                         if (AICar[i] != GameplayManager.ECarTypes.Default)
                         {
@@ -452,8 +451,6 @@ public class LevelCheck : MonoBehaviour
     private void RandomizeDemolitionSpawn(Transform car)
     {
         // demoManager is assigned only in Arena Awake, so this must only run in Arena.
-        Vector3 position = demoManager.RandomizeCarSpawn();
-
-        car.position = position;
+        car.position = demoManager.RandomizeCarSpawn();
     }
 }

@@ -198,8 +198,7 @@ public class MainMenuManager : MonoBehaviour {
 		while(!Singleton<GameplayManager>.Instance.tournamentTime.CanPlayTournament())
 		{
 			yield return new WaitForSeconds(1.0f);
-			string calc = Singleton<GameplayManager>.Instance.tournamentTime.GetTimeLeft();
-			tournamentTimerText.text = calc;
+			tournamentTimerText.text = Singleton<GameplayManager>.Instance.tournamentTime.GetTimeLeft();
 		}
 	}
 
@@ -917,8 +916,6 @@ public class MainMenuManager : MonoBehaviour {
 		startGame.gameObject.SetActive(false);
 		SoundManager.instance.StopTypingSound();
 		SoundManager.instance.PlayMenuSelectSound ();
-
-		Vector3 cameraRotation = cameraHelper.transform.eulerAngles;
 
 		// Car section Next or character section Back. Tournament goes on to characters, and the
 		// other modes go to tracks. A car not yet owned opens the buy screen instead.

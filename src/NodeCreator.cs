@@ -23,8 +23,7 @@ public class NodeCreator : MonoBehaviour {
             if (nodes.Length < 1)
                 return;
             // The first node is removed first, so the oldest node goes.
-            SplineNode fNode                = nodes[0];
-            spline.RemoveSplineNode(fNode);
+            spline.RemoveSplineNode(nodes[0]);
             splineMesh.segmentCount        -= 3;
         }
     }

@@ -78,8 +78,7 @@ public class RemotePushNotifications : MonoBehaviour
         {
             AndroidJavaClass cls_Locale = new AndroidJavaClass("java.util.Locale");
             AndroidJavaObject obj_Locale = cls_Locale.CallStatic<AndroidJavaObject>("getDefault");
-            string s_Language = obj_Locale.Call<string>("getLanguage");
-            return s_Language;
+            return obj_Locale.Call<string>("getLanguage");
         }
         catch (System.Exception)
         {
@@ -96,8 +95,7 @@ public class RemotePushNotifications : MonoBehaviour
         {
             AndroidJavaClass cls_Locale = new AndroidJavaClass("java.util.Locale");
             AndroidJavaObject obj_Locale = cls_Locale.CallStatic<AndroidJavaObject>("getDefault");
-            string ret = obj_Locale.Call<string>("getISO3Language");
-            return ret;
+            return obj_Locale.Call<string>("getISO3Language");
         }
         catch (System.Exception)
         {

@@ -11,8 +11,7 @@ public static class Utils
 	{
 		int count = (int)reader.ReadUInt32();
 		byte[] rawString = reader.ReadBytes(count);
-		var result = System.Text.Encoding.UTF8.GetString(rawString);
-		return result;
+		return System.Text.Encoding.UTF8.GetString(rawString);
 	}
 
 	public static void CopyToStream(Stream src, Stream dst, byte[] buffer, int numBytes)

@@ -74,8 +74,7 @@ namespace BRIDAVEX
             // Subtracting a negative y raises the camera by 0.5 units.
             transform.position -= new Vector3(0, -0.5f, 0);
 
-            Transform startRot = GameObject.Find("StartPositionsA").transform;
-            StartCoroutine(DelayAFrame(startRot));
+            StartCoroutine(DelayAFrame(GameObject.Find("StartPositionsA").transform));
 
         }
 
@@ -254,9 +253,7 @@ namespace BRIDAVEX
                 newPosition += -target.forward * wantedDistance;
 
                 // Spring position
-                Vector3 pos = Vector3.Lerp(transform.position, newPosition, dampening * Time.deltaTime);
-
-                m_transform.position = pos;
+                m_transform.position = Vector3.Lerp(transform.position, newPosition, dampening * Time.deltaTime);
 
 
                 transform.LookAt(cameraTarget);

@@ -407,11 +407,11 @@ namespace BRIDAVEX
                 {
                     // Respawn two checkpoints back, wrapping past the start. With 10 checkpoints,
                     // number 1 goes to index 9, number 0 to 8, and number 5 to 3.
-                    StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform, default(Vector3)));
+                    StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform));
                 }
                 else
                 {
-                    StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber - 2].transform, default(Vector3)));
+                    StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber - 2].transform));
                 }
             }
 
@@ -438,11 +438,11 @@ namespace BRIDAVEX
 
                     if (checkpointManager.currentCheckpointNumber < 2)
                     {
-                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform, default(Vector3)));
+                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform));
                     }
                     else
                     {
-                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber - 2].transform, default(Vector3)));
+                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber - 2].transform));
                     }
 
                     if (this.CompareTag("Player"))
@@ -592,11 +592,11 @@ namespace BRIDAVEX
 
                     if (checkpointManager.currentCheckpointNumber < 2)
                     {
-                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform, default(Vector3)));
+                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform));
                     }
                     else
                     {
-                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber - 2].transform, default(Vector3)));
+                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber - 2].transform));
                     }
 
                     if(Singleton<GameplayManager>.Instance.CurrentGameMode != GameplayManager.EGameMode.Arena)
@@ -1115,8 +1115,7 @@ namespace BRIDAVEX
                     distance = wd.collider.suspensionDistance - (wd.collider.radius * 0.5f);
                 }
 
-                Vector3 newLPos = wd.transform.position - wd.transform.up * distance;
-                wd.wheel.wheelTransform.position = newLPos;
+                wd.wheel.wheelTransform.position = wd.transform.position - wd.transform.up * distance;
 
                 Quaternion newLRotation = wd.transform.rotation * Quaternion.Euler(wd.angularPosition * Mathf.Rad2Deg, wd.steerAngle, 0);
                 
@@ -1155,10 +1154,8 @@ namespace BRIDAVEX
 
         public void ResetVehicle()
         {   
-            Vector3 euler = this.transform.localEulerAngles;
-
             // Keeps only yaw, which rights a flipped car, and lifts it 1.6 m.
-            m_rigidbody.MoveRotation(Quaternion.Euler(0.0f, euler.y, 0.0f));
+            m_rigidbody.MoveRotation(Quaternion.Euler(0.0f, transform.localEulerAngles.y, 0.0f));
             m_rigidbody.MovePosition(m_rigidbody.position + Vector3.up * 1.6f);
             m_rigidbody.velocity = Vector3.zero;
             m_rigidbody.angularVelocity = Vector3.zero;
@@ -1282,8 +1279,7 @@ namespace BRIDAVEX
             // Static sag as a fraction of travel. A sprungMass of 300 weighs 2943 N; with spring
             // 35000 that sags 0.084 m, which is 0.42 of 0.2 m travel. The spring value used here
             // is the one from before this call's clamp.
-            float dest = gravityForce / spr.spring;
-            spr.targetPosition = Mathf.Clamp01(dest / col.suspensionDistance);
+            spr.targetPosition = Mathf.Clamp01(gravityForce / spr.spring / col.suspensionDistance);
 
             float minSpr = gravityForce / col.suspensionDistance;               // Vehicle weight speg. holds it when suspension is at max
             float maxSpr = gravityForce / (col.suspensionDistance * 0.1f);      // Speg is 10% when suspension at 10%
