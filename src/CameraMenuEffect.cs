@@ -116,7 +116,7 @@ public class CameraMenuEffect : MonoBehaviour {
             transform.LookAt(currentLookAtTransform);
             // Adding pi/2 turns the cosine into -sin, so the offset is 0 at startTime and then
             // moves toward -x. With xDistance 2 and coefficient 0.7 the swing is ±1.4.
-            xComponent = xDistance * distanceCoefficient * Mathf.Cos((Time.time - startTime) * moveSpeed + 1.5707964f);
+            xComponent = xDistance * distanceCoefficient * Mathf.Cos((Time.time - startTime) * moveSpeed + Mathf.PI / 2f);
             // Only local x sways; y is forced to 0 and z is kept.
             transform.localPosition = new Vector3(xComponent, 0, transform.localPosition.z);
         }

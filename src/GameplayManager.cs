@@ -1096,7 +1096,7 @@ public class GameplayManager : Singleton<GameplayManager> {
     /// </summary>
     public void LoadTournamentMode()
     {
-        SetGameMode(1);
+        SetGameMode((int)EGameMode.Tournament);
         SetAmountOfAIs(3);
 
 

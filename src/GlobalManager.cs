@@ -196,17 +196,17 @@ public class GlobalManager : Singleton<GlobalManager> {
         CarsCost[MonsterTruck] = MonsterTruck_Cost;
     }
     void LoadCars() {
-        CarsUnlocked[0] = true;
-        CarsUnlocked[1] = ObscuredPrefs.GetBool("Buggy_Unlocked", false);
-        CarsUnlocked[2] = ObscuredPrefs.GetBool("BuggyXXX_Unlocked", false);
-        CarsUnlocked[3] = ObscuredPrefs.GetBool("GumballCar5_Unlocked", false);
-        CarsUnlocked[4] = ObscuredPrefs.GetBool("GumballCar6_Unlocked", false);
-        CarsUnlocked[5] = ObscuredPrefs.GetBool("Jeep_Unlocked", false);
-        CarsUnlocked[6] = ObscuredPrefs.GetBool("Monster_Unlocked", false);
-        CarsUnlocked[7] = ObscuredPrefs.GetBool("RaceCar_Unlocked", false);
-        CarsUnlocked[8] = ObscuredPrefs.GetBool("SpeedBuggy_Unlocked", false);
-        CarsUnlocked[9] = ObscuredPrefs.GetBool("YellowTruck_Unlocked", false);
-        CarsUnlocked[10] = ObscuredPrefs.GetBool("MonsterTruck_Unlocked", false);
+        CarsUnlocked[FourGRC] = true;
+        CarsUnlocked[Buggy] = ObscuredPrefs.GetBool("Buggy_Unlocked", false);
+        CarsUnlocked[BuggyXXX] = ObscuredPrefs.GetBool("BuggyXXX_Unlocked", false);
+        CarsUnlocked[GumballCar5] = ObscuredPrefs.GetBool("GumballCar5_Unlocked", false);
+        CarsUnlocked[GumballCar6] = ObscuredPrefs.GetBool("GumballCar6_Unlocked", false);
+        CarsUnlocked[Jeep] = ObscuredPrefs.GetBool("Jeep_Unlocked", false);
+        CarsUnlocked[Monster] = ObscuredPrefs.GetBool("Monster_Unlocked", false);
+        CarsUnlocked[RaceCar] = ObscuredPrefs.GetBool("RaceCar_Unlocked", false);
+        CarsUnlocked[SpeedBuggy] = ObscuredPrefs.GetBool("SpeedBuggy_Unlocked", false);
+        CarsUnlocked[YellowTruck] = ObscuredPrefs.GetBool("YellowTruck_Unlocked", false);
+        CarsUnlocked[MonsterTruck] = ObscuredPrefs.GetBool("MonsterTruck_Unlocked", false);
 
         // The premium overlay forces cars 1 to 10 unlocked in memory only. The prefs keep their
         // stored values until something calls SaveCars or SaveSettings.
@@ -249,27 +249,27 @@ public class GlobalManager : Singleton<GlobalManager> {
     /// </summary>
     public string GetCarName(int carNum) {
         switch (carNum) {
-            case 0:
+            case FourGRC:
                 return "Princess Party";
-            case 1:
+            case Buggy:
                 return "Bugzie";
-            case 2:
+            case BuggyXXX:
                 return "Eighter";
-            case 3:
+            case GumballCar5:
                 return "Tornado";
-            case 4:
+            case GumballCar6:
                 return "Gas Blaster";
-            case 5:
+            case Jeep:
                 return "Duster";
-            case 6:
+            case Monster:
                 return "Hammer";
-            case 7:
+            case RaceCar:
                 return "Burger Boy";
-            case 8:
+            case SpeedBuggy:
                 return "The Dart";
-            case 9:
+            case YellowTruck:
                 return "Surfs Up!";
-            case 10:
+            case MonsterTruck:
                 return "Monstah Wheels";
             default:
                 return "FourGRC";
@@ -324,16 +324,16 @@ public class GlobalManager : Singleton<GlobalManager> {
     public void SaveCars() {
         // Each key is paired by name with its index, so the write order does not matter.
         // MonsterTruck is index 10 even though it is written before RaceCar.
-        ObscuredPrefs.SetBool("Buggy_Unlocked", CarsUnlocked[1]);
-        ObscuredPrefs.SetBool("BuggyXXX_Unlocked", CarsUnlocked[2]);
-        ObscuredPrefs.SetBool("GumballCar5_Unlocked", CarsUnlocked[3]);
-        ObscuredPrefs.SetBool("GumballCar6_Unlocked", CarsUnlocked[4]);
-        ObscuredPrefs.SetBool("Jeep_Unlocked", CarsUnlocked[5]);
-        ObscuredPrefs.SetBool("Monster_Unlocked", CarsUnlocked[6]);
-        ObscuredPrefs.SetBool("MonsterTruck_Unlocked", CarsUnlocked[10]);
-        ObscuredPrefs.SetBool("RaceCar_Unlocked", CarsUnlocked[7]);
-        ObscuredPrefs.SetBool("SpeedBuggy_Unlocked", CarsUnlocked[8]);
-        ObscuredPrefs.SetBool("YellowTruck_Unlocked", CarsUnlocked[9]);
+        ObscuredPrefs.SetBool("Buggy_Unlocked", CarsUnlocked[Buggy]);
+        ObscuredPrefs.SetBool("BuggyXXX_Unlocked", CarsUnlocked[BuggyXXX]);
+        ObscuredPrefs.SetBool("GumballCar5_Unlocked", CarsUnlocked[GumballCar5]);
+        ObscuredPrefs.SetBool("GumballCar6_Unlocked", CarsUnlocked[GumballCar6]);
+        ObscuredPrefs.SetBool("Jeep_Unlocked", CarsUnlocked[Jeep]);
+        ObscuredPrefs.SetBool("Monster_Unlocked", CarsUnlocked[Monster]);
+        ObscuredPrefs.SetBool("MonsterTruck_Unlocked", CarsUnlocked[MonsterTruck]);
+        ObscuredPrefs.SetBool("RaceCar_Unlocked", CarsUnlocked[RaceCar]);
+        ObscuredPrefs.SetBool("SpeedBuggy_Unlocked", CarsUnlocked[SpeedBuggy]);
+        ObscuredPrefs.SetBool("YellowTruck_Unlocked", CarsUnlocked[YellowTruck]);
 
         Save();
     }
@@ -398,15 +398,15 @@ public class GlobalManager : Singleton<GlobalManager> {
     /// set during this run.
     /// </summary>
     void LoadTracks() {
-        TracksUnlocked[0] = true;
+        TracksUnlocked[Backyard] = true;
         // This uses the single-argument GetBool, so a missing key falls back to the library's own
         // default.
-        TracksUnlocked[1] = ObscuredPrefs.GetBool("GumballsRoom_Unlocked");
-        TracksUnlocked[2] = ObscuredPrefs.GetBool("Caffeteria_Unlocked");
-        TracksUnlocked[3] = ObscuredPrefs.GetBool("SchoolHall_Unlocked");
-        TracksUnlocked[4] = ObscuredPrefs.GetBool("Playground_Unlocked");
-        TracksUnlocked[5] = ObscuredPrefs.GetBool("HauntedHouse_Unlocked");
-        TracksUnlocked[6] = ObscuredPrefs.GetBool("Spaceroad_Unlocked");
+        TracksUnlocked[GumballsRoom] = ObscuredPrefs.GetBool("GumballsRoom_Unlocked");
+        TracksUnlocked[Caffeteria] = ObscuredPrefs.GetBool("Caffeteria_Unlocked");
+        TracksUnlocked[SchoolHall] = ObscuredPrefs.GetBool("SchoolHall_Unlocked");
+        TracksUnlocked[Playground] = ObscuredPrefs.GetBool("Playground_Unlocked");
+        TracksUnlocked[HauntedHouse] = ObscuredPrefs.GetBool("HauntedHouse_Unlocked");
+        TracksUnlocked[Spaceroad] = ObscuredPrefs.GetBool("Spaceroad_Unlocked");
 
         if (isPremium)
         {
@@ -493,23 +493,23 @@ public class GlobalManager : Singleton<GlobalManager> {
     /// </summary>
     public string GetCharacterName(int charNum) {
         switch (charNum) {
-            case 0:
+            case Gumball:
                 return "Gumball";
-            case 1:
+            case Darwin:
                 return "Darwin";
-            case 2:
+            case Anais:
                 return "Anais";
-            case 3:
+            case Nicole:
                 return "Nicole";
-            case 4:
+            case Richard:
                 return "Richard";
-            case 5:
+            case Penny:
                 return "Penny";
-            case 6:
+            case Tobias:
                 return "Tobias";
-            case 7:
+            case BananaJoe:
                 return "BananaJoe";
-            case 8:
+            case Rocky:
                 return "Rocky";
             default:
                 return "Gumball";
@@ -521,15 +521,15 @@ public class GlobalManager : Singleton<GlobalManager> {
     /// 11-slot array are never set by this method.
     /// </summary>
     void LoadCharacters() {
-        CharactersUnlocked[0] = true;
-        CharactersUnlocked[1] = true;
-        CharactersUnlocked[2] = true;
-        CharactersUnlocked[3] = ObscuredPrefs.GetBool("Nicole_Unlocked", false);
-        CharactersUnlocked[4] = ObscuredPrefs.GetBool("Richard_Unlocked", false);
-        CharactersUnlocked[5] = ObscuredPrefs.GetBool("Penny_Unlocked", false);
-        CharactersUnlocked[6] = ObscuredPrefs.GetBool("Tobias_Unlocked", false);
-        CharactersUnlocked[7] = ObscuredPrefs.GetBool("BananaJoe_Unlocked", false);
-        CharactersUnlocked[8] = ObscuredPrefs.GetBool("Rocky_Unlocked", false);
+        CharactersUnlocked[Gumball] = true;
+        CharactersUnlocked[Darwin] = true;
+        CharactersUnlocked[Anais] = true;
+        CharactersUnlocked[Nicole] = ObscuredPrefs.GetBool("Nicole_Unlocked", false);
+        CharactersUnlocked[Richard] = ObscuredPrefs.GetBool("Richard_Unlocked", false);
+        CharactersUnlocked[Penny] = ObscuredPrefs.GetBool("Penny_Unlocked", false);
+        CharactersUnlocked[Tobias] = ObscuredPrefs.GetBool("Tobias_Unlocked", false);
+        CharactersUnlocked[BananaJoe] = ObscuredPrefs.GetBool("BananaJoe_Unlocked", false);
+        CharactersUnlocked[Rocky] = ObscuredPrefs.GetBool("Rocky_Unlocked", false);
 
         if (isPremium)
         {
@@ -560,14 +560,14 @@ public class GlobalManager : Singleton<GlobalManager> {
     /// </summary>
     public void SaveCharacters() {
         //Gumball 0 is always loaded
-        ObscuredPrefs.SetBool("Darwin_Unlocked", CharactersUnlocked[1]);
-        ObscuredPrefs.SetBool("Anais_Unlocked", CharactersUnlocked[2]);
-        ObscuredPrefs.SetBool("Nicole_Unlocked", CharactersUnlocked[3]);
-        ObscuredPrefs.SetBool("Richard_Unlocked", CharactersUnlocked[4]);
-        ObscuredPrefs.SetBool("Penny_Unlocked", CharactersUnlocked[5]);
-        ObscuredPrefs.SetBool("Tobias_Unlocked", CharactersUnlocked[6]);
-        ObscuredPrefs.SetBool("BananaJoe_Unlocked", CharactersUnlocked[7]);
-        ObscuredPrefs.SetBool("Rocky_Unlocked", CharactersUnlocked[8]);
+        ObscuredPrefs.SetBool("Darwin_Unlocked", CharactersUnlocked[Darwin]);
+        ObscuredPrefs.SetBool("Anais_Unlocked", CharactersUnlocked[Anais]);
+        ObscuredPrefs.SetBool("Nicole_Unlocked", CharactersUnlocked[Nicole]);
+        ObscuredPrefs.SetBool("Richard_Unlocked", CharactersUnlocked[Richard]);
+        ObscuredPrefs.SetBool("Penny_Unlocked", CharactersUnlocked[Penny]);
+        ObscuredPrefs.SetBool("Tobias_Unlocked", CharactersUnlocked[Tobias]);
+        ObscuredPrefs.SetBool("BananaJoe_Unlocked", CharactersUnlocked[BananaJoe]);
+        ObscuredPrefs.SetBool("Rocky_Unlocked", CharactersUnlocked[Rocky]);
 
         Save();
     }
@@ -657,7 +657,7 @@ public class GlobalManager : Singleton<GlobalManager> {
             CarsUnlocked[i] = false;
         }
 
-        CarsUnlocked[0] = true;
+        CarsUnlocked[FourGRC] = true;
 
 
         SaveCars();
@@ -671,7 +671,7 @@ public class GlobalManager : Singleton<GlobalManager> {
             CharactersUnlocked[i] = false;
         }
 
-        CharactersUnlocked[0] = true;
+        CharactersUnlocked[Gumball] = true;
 
         SaveCharacters();
     }
@@ -685,7 +685,7 @@ public class GlobalManager : Singleton<GlobalManager> {
             TracksUnlocked[i] = false;
         }
 
-        TracksUnlocked[0] = true;
+        TracksUnlocked[Backyard] = true;
 
         SaveTracks();
     }
