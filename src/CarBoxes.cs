@@ -6,7 +6,7 @@ public class CarBoxes : MonoBehaviour
     public Text carName;
     public int carNum;
 
-    private string name;
+    private string displayName;
 
     /// <summary>
     /// Maps internal car names to display names. Any unlisted name is shown unchanged, and carNum
@@ -14,29 +14,29 @@ public class CarBoxes : MonoBehaviour
     /// </summary>
     void Start()
     {
-        name = Singleton<GameplayManager>.Instance.carNames[carNum];
+        displayName = Singleton<GameplayManager>.Instance.carNames[carNum];
 
-        switch (name)
+        switch (displayName)
         {
             case "PrincessParty":
-                name = "Princess Party";
+                displayName = "Princess Party";
                 break;
             case "GasBlaster":
-                name = "Gas Blaster";
+                displayName = "Gas Blaster";
                 break;
             case "BurgerBoy":
-                name = "Burger Boy";
+                displayName = "Burger Boy";
                 break;
             case "TheDart":
-                name = "The Dart";
+                displayName = "The Dart";
                 break;
             case "SurfsUp":
-                name = "Surfs Up!";
+                displayName = "Surfs Up!";
                 break;
             case "MonstahWheels":
-                name = "Monstah Wheels";
+                displayName = "Monstah Wheels";
                 break;
         }
-        carName.text = name;
+        carName.text = displayName;
     }
 }

@@ -64,11 +64,11 @@ public class CarDemolition : MonoBehaviour {
             // neither car acts.
             if (PreviousSpeed < otherSpeed)
             {   
-                Vector3 dirToOtherCar = transform.position - col.transform.position;
+                Vector3 dirFromOtherCar = transform.position - col.transform.position;
 
                 // The vector points from the other car to this one. An angle under 45 degrees
                 // means this car sat within a 90-degree cone ahead of the other car.
-                float angle = Vector3.Angle(dirToOtherCar, col.transform.forward);
+                float angle = Vector3.Angle(dirFromOtherCar, col.transform.forward);
 
                 if (angle < 45.0f)
                 {

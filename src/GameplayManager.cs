@@ -326,16 +326,16 @@ public class GameplayManager : Singleton<GameplayManager> {
         
         checkpoints = new List<GameObject>();
 
-        Transform child;
+        Transform container;
 
-        child = GameObject.Find("Checkpoint Container A").transform;
+        container = GameObject.Find("Checkpoint Container A").transform;
 
-        for (int k = child.childCount, l = 0; l < k; l++)
+        for (int k = container.childCount, l = 0; l < k; l++)
         {
             if (CurrentGameMode == EGameMode.Arena)
-                child.GetChild(l).GetChild(0).GetComponent<MeshRenderer>().enabled = false;
+                container.GetChild(l).GetChild(0).GetComponent<MeshRenderer>().enabled = false;
                 
-            checkpoints.Add(child.GetChild(l).gameObject);
+            checkpoints.Add(container.GetChild(l).gameObject);
         }
     }
     /// <summary>

@@ -111,12 +111,12 @@ public class LevelCheck : MonoBehaviour
                     }
 
                     // Turn off the static clutter when in Arena mode
-                    GameObject es3IntoTrigger = GameObject.FindGameObjectWithTag("Static Clutter");
+                    GameObject staticClutter = GameObject.FindGameObjectWithTag("Static Clutter");
                     // FindGameObjectWithTag returns a single object, so only one "Static Clutter"
                     // object is turned off.
-                    if (es3IntoTrigger != null)
+                    if (staticClutter != null)
                     {
-                        es3IntoTrigger.SetActive(false);
+                        staticClutter.SetActive(false);
                     }
                     break;
                 }

@@ -25,13 +25,13 @@ public class PushNotificationScript : MonoBehaviour
     /// </summary>
     void Start()
     {
-        int notificationTime = ObscuredPrefs.GetInt("pushNotification", -1);
+        int notificationId = ObscuredPrefs.GetInt("pushNotification", -1);
 
         //First Clear out all notifications
-        if(notificationTime != -1)
-            LocalNotification.CancelNotification(notificationTime);
+        if(notificationId != -1)
+            LocalNotification.CancelNotification(notificationId);
         
-        StartCoroutine(PushNextFrame(notificationTime));
+        StartCoroutine(PushNextFrame(notificationId));
     }
 
     IEnumerator PushNextFrame(int pushNot)

@@ -400,18 +400,18 @@ namespace BRIDAVEX
             if (resetKeyDown)
             {
                 resetKeyDown = false;
-                CarStatsManager checkpointManager = this.GetComponent<CarStatsManager>();
+                CarStatsManager carStatsManager = this.GetComponent<CarStatsManager>();
                 Debug.Log("O reset");
 
-                if (checkpointManager.currentCheckpointNumber < 2)
+                if (carStatsManager.currentCheckpointNumber < 2)
                 {
                     // Respawn two checkpoints back, wrapping past the start. With 10 checkpoints,
                     // number 1 goes to index 9, number 0 to 8, and number 5 to 3.
-                    StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform));
+                    StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[carStatsManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform));
                 }
                 else
                 {
-                    StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber - 2].transform));
+                    StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[carStatsManager.currentCheckpointNumber - 2].transform));
                 }
             }
 
@@ -434,15 +434,15 @@ namespace BRIDAVEX
 
                 else
                 {
-                    CarStatsManager checkpointManager = this.GetComponent<CarStatsManager>();
+                    CarStatsManager carStatsManager = this.GetComponent<CarStatsManager>();
 
-                    if (checkpointManager.currentCheckpointNumber < 2)
+                    if (carStatsManager.currentCheckpointNumber < 2)
                     {
-                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform));
+                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[carStatsManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform));
                     }
                     else
                     {
-                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber - 2].transform));
+                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[carStatsManager.currentCheckpointNumber - 2].transform));
                     }
 
                     if (this.CompareTag("Player"))
@@ -485,8 +485,8 @@ namespace BRIDAVEX
 
                 // The share uses every wheel, grounded or not: 1200 kg on 4 wheels gives a
                 // reference of 2943 N per wheel.
-                float driveableGroundedWheelsRecp = 1f / wheels.Length;
-                float referenceDownforce = computeExtendedTireData ? m_rigidbody.mass * Physics.gravity.magnitude * driveableGroundedWheelsRecp : 1f;
+                float wheelCountRecp = 1f / wheels.Length;
+                float referenceDownforce = computeExtendedTireData ? m_rigidbody.mass * Physics.gravity.magnitude * wheelCountRecp : 1f;
                 bool wheelUpdateOnFixedUpdate = (spinUpdateRate == UpdateRate.OnFixedUpdate && wheelPositionMode == PositionMode.Fast);
 
                 // The grounded count is rebuilt from scratch during this loop.
@@ -588,15 +588,15 @@ namespace BRIDAVEX
 
                 if (outOfTrackTime >= maxOutsideTrackTime)
                 {
-                    CarStatsManager checkpointManager = this.GetComponent<CarStatsManager>();
+                    CarStatsManager carStatsManager = this.GetComponent<CarStatsManager>();
 
-                    if (checkpointManager.currentCheckpointNumber < 2)
+                    if (carStatsManager.currentCheckpointNumber < 2)
                     {
-                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform));
+                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[carStatsManager.currentCheckpointNumber + Singleton<GameplayManager>.Instance.checkpoints.Count - 2].transform));
                     }
                     else
                     {
-                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[checkpointManager.currentCheckpointNumber - 2].transform));
+                        StartCoroutine(ResetVehicle(Singleton<GameplayManager>.Instance.checkpoints[carStatsManager.currentCheckpointNumber - 2].transform));
                     }
 
                     if(Singleton<GameplayManager>.Instance.CurrentGameMode != GameplayManager.EGameMode.Arena)
@@ -621,11 +621,11 @@ namespace BRIDAVEX
                     // speed*espRatio. At 20 m/s and 0.5: asin(3/10) ≈ 17.5°. At or below 6 m/s the
                     // clamp reaches 1, giving 90°, which means no limit.
                     float rad = m_speed * espRatio;
-                    float mac = Mathf.Asin(Mathf.Clamp01(3/rad)) * Mathf.Rad2Deg;
+                    float maxEspAngle = Mathf.Asin(Mathf.Clamp01(3/rad)) * Mathf.Rad2Deg;
                     // The limit is never tighter than the current slide angle, so the driver can
                     // always steer into a slide.
-                    mac = Mathf.Max(mac, m_speedAngle);
-                    wd.steerAngle = Mathf.Clamp(maxSteerAngle * steerInput, -mac, mac);
+                    maxEspAngle = Mathf.Max(maxEspAngle, m_speedAngle);
+                    wd.steerAngle = Mathf.Clamp(maxSteerAngle * steerInput, -maxEspAngle, maxEspAngle);
                 }
                 else
                 {
@@ -656,8 +656,8 @@ namespace BRIDAVEX
             // The steered wheel forward is projected onto the car's ground plane and measured
             // against the car's forward. A positive result means toward the car's right.
             Quaternion inputRotation = Quaternion.AngleAxis(inputSteerAngle, wd.transform.up);
-            Vector3 finalRotation = inputRotation * wd.transform.forward;
-            Vector3 steerAxis = finalRotation - Vector3.Project(finalRotation, m_transform.up);
+            Vector3 steeredForward = inputRotation * wd.transform.forward;
+            Vector3 steerAxis = steeredForward - Vector3.Project(steeredForward, m_transform.up);
             return Vector3.Angle(m_transform.forward, steerAxis) * Mathf.Sign(Vector3.Dot(m_transform.right, steerAxis));
         }
 
@@ -795,10 +795,10 @@ namespace BRIDAVEX
             }
            
             float brakeRatio = 0;
-            // mac caps the braking wheel's slip in m/s; brakeSlip is the share of the wheel's
-            // speed that it slips by.
-            float mac = 0;
-            float brakeSlip = 0;
+            // brakeSlipLimit caps the braking wheel's slip in m/s; brakeSlipRatio is the share of
+            // the wheel's speed that it slips by.
+            float brakeSlipLimit = 0;
+            float brakeSlipRatio = 0;
 
             // When a wheel has both brake and handbrake, the stronger input wins, and that input's
             // mode and limits apply.
@@ -807,19 +807,19 @@ namespace BRIDAVEX
                 brakeRatio = Mathf.Max(brakeInput, handbrakeInput);
 
                 if (handbrakeInput >= brakeInput)
-                    ComputeBrakeValues(wd, handbrakeMode, maxHandbrakeSlip, maxHandbrakeRatio, out mac, out brakeSlip);
+                    ComputeBrakeValues(wd, handbrakeMode, maxHandbrakeSlip, maxHandbrakeRatio, out brakeSlipLimit, out brakeSlipRatio);
                 else
-                    ComputeBrakeValues(wd, brakeMode, maxBrakeSlip, maxBrakeRatio, out mac, out brakeSlip);
+                    ComputeBrakeValues(wd, brakeMode, maxBrakeSlip, maxBrakeRatio, out brakeSlipLimit, out brakeSlipRatio);
             }
             else if (wd.wheel.brake)
             {
                 brakeRatio = brakeInput;
-                ComputeBrakeValues(wd, brakeMode, maxBrakeSlip, maxBrakeRatio, out mac, out brakeSlip);
+                ComputeBrakeValues(wd, brakeMode, maxBrakeSlip, maxBrakeRatio, out brakeSlipLimit, out brakeSlipRatio);
             }
             else if (wd.wheel.handbrake)
             {
                 brakeRatio = handbrakeInput;
-                ComputeBrakeValues(wd, handbrakeMode, maxHandbrakeSlip, maxHandbrakeRatio, out mac, out brakeSlip);
+                ComputeBrakeValues(wd, handbrakeMode, maxHandbrakeSlip, maxHandbrakeRatio, out brakeSlipLimit, out brakeSlipRatio);
             }
 
             float demandedForce = Mathf.Abs(finalDriveForce);
@@ -858,8 +858,8 @@ namespace BRIDAVEX
                 // can still lock the wheels.
                 if(absEnabled && brakeInput > handbrakeInput)
                 {
-                    mac = Mathf.Lerp(mac, 0.1f, absRatio);
-                    brakeSlip = Mathf.Lerp(brakeSlip, brakeSlip * 0.1f, absRatio);
+                    brakeSlipLimit = Mathf.Lerp(brakeSlipLimit, 0.1f, absRatio);
+                    brakeSlipRatio = Mathf.Lerp(brakeSlipRatio, brakeSlipRatio * 0.1f, absRatio);
                 }
             }
 
@@ -885,7 +885,7 @@ namespace BRIDAVEX
                 float finalTireSlip;
                 if (wd.isBraking)
                 {
-                    float maxMac = Mathf.Max(Mathf.Abs(wd.localVelocity.y * brakeSlip), mac);
+                    float maxMac = Mathf.Max(Mathf.Abs(wd.localVelocity.y * brakeSlipRatio), brakeSlipLimit);
                     finalTireSlip = Mathf.Clamp(Mathf.Abs(finalForce * wd.tireSlip.x) / maxStaticFrictionForce, 0, maxMac);
                 }
                 else
@@ -947,7 +947,7 @@ namespace BRIDAVEX
             float lerp = Mathf.Clamp01((Mathf.Abs(finalForce) - Mathf.Abs(wd.tireForce.y)) / forceToMaxSlip);
             float slip;
             if (wd.isBraking)
-                slip = Mathf.Clamp(-lerp * wd.localVelocity.y * brakeSlip, -mac, mac);
+                slip = Mathf.Clamp(-lerp * wd.localVelocity.y * brakeSlipRatio, -brakeSlipLimit, brakeSlipLimit);
             else
                 slip = lerp * finalMaxSlip * Mathf.Sign(finalForce);
 
@@ -1045,10 +1045,10 @@ namespace BRIDAVEX
         /// </summary>
         private float ComputeDriveForce(float demandedForce, float maxForce, bool grounded)
         {
-            float kmSpeed = Mathf.Abs(m_speed);
+            float absSpeed = Mathf.Abs(m_speed);
             float maxSpeed = m_speed >= 0? maxSpeedForward : maxSpeedReverse;
 
-            if (kmSpeed < maxSpeed)
+            if (absSpeed < maxSpeed)
             {
                 if ((m_speed < 0 && demandedForce > 0) || (m_speed > 0 && demandedForce < 0))
                 {
@@ -1056,7 +1056,7 @@ namespace BRIDAVEX
                 }
                 else
                 {
-                    maxForce *= CommonTools.BiasedLerp(1 - (kmSpeed / maxSpeed), forceCurveShape, m_forceBiasCtx);
+                    maxForce *= CommonTools.BiasedLerp(1 - (absSpeed / maxSpeed), forceCurveShape, m_forceBiasCtx);
                 }
                 return Mathf.Clamp(demandedForce, -maxForce, maxForce);
             }
@@ -1066,7 +1066,7 @@ namespace BRIDAVEX
                 // demanded force is dropped unless it opposes the motion. At 30 m/s with a 27.78
                 // limit and 2000 N max: 2000 * (1 - 1.08) = -160 N. At twice the limit this
                 // reaches full maxForce.
-                float force = maxForce * Mathf.Max(1 - (kmSpeed / maxSpeed), -1) * Mathf.Sign(m_speed);
+                float force = maxForce * Mathf.Max(1 - (absSpeed / maxSpeed), -1) * Mathf.Sign(m_speed);
                 if ((m_speed < 0 && demandedForce > 0) || (m_speed > 0 && demandedForce < 0))
                 {
                     force = Mathf.Clamp(force + demandedForce, -maxForce, maxForce);
@@ -1204,10 +1204,10 @@ namespace BRIDAVEX
 
             if(!this.CompareTag("Player"))
             {
-                CarStatsManager checkpointManager = GetComponent<CarStatsManager>();
+                CarStatsManager carStatsManager = GetComponent<CarStatsManager>();
                 CarAI ai = GetComponent<CarAI>();
                 ai.SetResetTimer(1.16f);
-                ai.CalculateNextPosition(checkpointManager.nextWaypoint);
+                ai.CalculateNextPosition(carStatsManager.nextWaypoint);
             }
 
             StartCoroutine(this.UnfreezePlayer());
@@ -1346,13 +1346,13 @@ namespace BRIDAVEX
                     hardness = m_impactedGroundMaterial.surfaceType == GroundMaterial.SurfaceType.Hard? 1: -1;
                 }
 
-                Vector3 localVelocity = m_rigidbody.GetPointVelocity(contact.point);
+                Vector3 contactVelocity = m_rigidbody.GetPointVelocity(contact.point);
                 if(otherCollider.attachedRigidbody != null)
                 {
-                    localVelocity -= otherCollider.attachedRigidbody.GetPointVelocity(contact.point);
+                    contactVelocity -= otherCollider.attachedRigidbody.GetPointVelocity(contact.point);
                 }
 
-                float speed = Vector3.Dot(localVelocity, contact.normal);
+                float speed = Vector3.Dot(contactVelocity, contact.normal);
 
                 // Contacts approaching faster than the threshold along the normal are impacts;
                 // forceImpact also admits any contact when overall relative speed exceeds
@@ -1367,20 +1367,20 @@ namespace BRIDAVEX
                     // Debug
                     if (showContactGizmos)
                     {
-                        Debug.DrawLine(contact.point, contact.point + CommonTools.Lin2Log(localVelocity), Color.red);
+                        Debug.DrawLine(contact.point, contact.point + CommonTools.Lin2Log(contactVelocity), Color.red);
                     }
                 }
                 else if(speed < impactThreeshold)
                 {
                     dragsCount++;
                     dragPosition += contact.point;
-                    dragVelocity += localVelocity;
+                    dragVelocity += contactVelocity;
                     dragHardness += hardness;
 
                     // Debug
                     if (showContactGizmos)
                     {
-                        Debug.DrawLine(contact.point, contact.point + CommonTools.Lin2Log(localVelocity), Color.cyan);
+                        Debug.DrawLine(contact.point, contact.point + CommonTools.Lin2Log(contactVelocity), Color.cyan);
                     }
                 }
 

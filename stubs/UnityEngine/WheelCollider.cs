@@ -80,9 +80,9 @@ namespace UnityEngine
         internal void Suspend()
         {
             Rigidbody body = attachedRigidbody;
-            RaycastHit ray;
+            RaycastHit groundHit;
             float compression;
-            if (body == null || body.isKinematic || !CastToGround(out ray, out compression)) return;
+            if (body == null || body.isKinematic || !CastToGround(out groundHit, out compression)) return;
             Vector3 up = transform.up, origin = transform.TransformPoint(center);
             JointSpring s = suspensionSpring;
             float push = s.spring * (compression - s.targetPosition * suspensionDistance) - s.damper * Vector3.Dot(body.GetPointVelocity(origin), up);
@@ -92,18 +92,18 @@ namespace UnityEngine
         }
 
         // The cast down the suspension, and how far the suspension is compressed at the ground it finds.
-        bool CastToGround(out RaycastHit ray, out float compression)
+        bool CastToGround(out RaycastHit groundHit, out float compression)
         {
-            ray = new RaycastHit();
+            groundHit = new RaycastHit();
             compression = 0f;
             if (!enabled || !gameObject.activeInHierarchy) return false;
             Rigidbody body = attachedRigidbody;
             if (!Physics.Cast(transform.TransformPoint(center), -transform.up, 0f, suspensionDistance + radius, ~0,
-                c => c.isTrigger || (body != null && c.attachedRigidbody == body), out ray))
+                c => c.isTrigger || (body != null && c.attachedRigidbody == body), out groundHit))
             {
                 return false;
             }
-            compression = Mathf.Clamp(suspensionDistance + radius - ray.distance, 0f, suspensionDistance);
+            compression = Mathf.Clamp(suspensionDistance + radius - groundHit.distance, 0f, suspensionDistance);
             return true;
         }
 
@@ -116,24 +116,24 @@ namespace UnityEngine
         public bool GetGroundHit(out WheelHit hit)
         {
             hit = new WheelHit();
-            RaycastHit ray;
+            RaycastHit groundHit;
             float compression;
-            if (!CastToGround(out ray, out compression)) return false;
+            if (!CastToGround(out groundHit, out compression)) return false;
 
             Rigidbody body = attachedRigidbody;
-            Vector3 normal = ray.normal;
+            Vector3 normal = groundHit.normal;
             Vector3 forward = Vector3.ProjectOnPlane(SteeredForward(), normal).normalized;
             Vector3 sideways = Vector3.Cross(normal, forward);
             Vector3 slip = Vector3.zero;   // contact velocity relative to what it stands on
             if (body != null)
             {
-                slip = body.GetPointVelocity(ray.point);
-                Rigidbody other = ray.collider.attachedRigidbody;
-                if (other != null) slip -= other.GetPointVelocity(ray.point);
+                slip = body.GetPointVelocity(groundHit.point);
+                Rigidbody other = groundHit.collider.attachedRigidbody;
+                if (other != null) slip -= other.GetPointVelocity(groundHit.point);
             }
 
-            hit.collider = ray.collider;
-            hit.point = ray.point;
+            hit.collider = groundHit.collider;
+            hit.point = groundHit.point;
             hit.normal = normal;
             hit.forwardDir = forward;
             hit.sidewaysDir = sideways;
