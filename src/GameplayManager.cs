@@ -326,9 +326,7 @@ public class GameplayManager : Singleton<GameplayManager> {
         
         checkpoints = new List<GameObject>();
 
-        Transform container;
-
-        container = GameObject.Find("Checkpoint Container A").transform;
+        Transform container = GameObject.Find("Checkpoint Container A").transform;
 
         for (int k = container.childCount, l = 0; l < k; l++)
         {

@@ -885,8 +885,8 @@ namespace BRIDAVEX
                 float finalTireSlip;
                 if (wd.isBraking)
                 {
-                    float maxMac = Mathf.Max(Mathf.Abs(wd.localVelocity.y * brakeSlipRatio), brakeSlipLimit);
-                    finalTireSlip = Mathf.Clamp(Mathf.Abs(finalForce * wd.tireSlip.x) / maxStaticFrictionForce, 0, maxMac);
+                    float maxBrakingSlip = Mathf.Max(Mathf.Abs(wd.localVelocity.y * brakeSlipRatio), brakeSlipLimit);
+                    finalTireSlip = Mathf.Clamp(Mathf.Abs(finalForce * wd.tireSlip.x) / maxStaticFrictionForce, 0, maxBrakingSlip);
                 }
                 else
                 {
